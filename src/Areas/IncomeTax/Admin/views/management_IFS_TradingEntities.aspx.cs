@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using DBEngine;
 using System.Web.SessionState;
 using System.Data.SqlClient;
 public partial class management_IFS_TradingEntities : System.Web.UI.Page, IRequiresSessionState
