@@ -1,0 +1,1 @@
+-- Stored procedures of the ERP database, as PostgreSQL functions of the same names and parameter names (see stubs/SqlServer/ for the calling convention).
