@@ -6,4 +6,10 @@ here=$(cd "$(dirname "$0")" && pwd)
 trap '"$here/start.sh" stop' EXIT
 shopt -s nullglob
 "$here/stubs/SqlServer/db.sh" load "$here"/tests/data/*.sql
-dotnet test "$here/tests/ERP.Tests.csproj" -nologo "$@"
+set +e
+dotnet test "$here/tests/ERP.Tests.csproj" -nologo "$@" 2>&1 | tee "$here/.run/test.log"
+status=${PIPESTATUS[0]}
+set -e
+# the closing line in the plain form: N passed, N failed
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' "$here/.run/test.log" | tail -1
+exit "$status"
