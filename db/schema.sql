@@ -25,3 +25,9 @@ CREATE TABLE tbl_trans_access (
   acc_userGroupId int,
   acc_menuId int
 );
+
+-- IFS trading entities (management_IFS_TradingEntities.aspx)
+CREATE TABLE Master_IFSTradingEntity (
+  IFSENTITY_ID int PRIMARY KEY,
+  IFSENTITY_NAME varchar(100)
+);
