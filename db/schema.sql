@@ -31,3 +31,90 @@ CREATE TABLE Master_IFSTradingEntity (
   IFSENTITY_ID int PRIMARY KEY,
   IFSENTITY_NAME varchar(100)
 );
+
+-- Insurance business (frm_TransInsuranceWithIframe.aspx)
+-- RTRIM(trn_Branch) IN (<branch hierarchy>): SQL Server compares text with a number as numbers.
+CREATE OR REPLACE FUNCTION tsql_text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::int = $2';
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = int, FUNCTION = tsql_text_eq_int);
+CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
+ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100),
+  ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100), ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100),
+  ADD COLUMN IF NOT EXISTS cnt_ucc varchar(20), ADD COLUMN IF NOT EXISTS cnt_shortName varchar(50),
+  ADD COLUMN IF NOT EXISTS cnt_branchid int;
+CREATE TABLE IF NOT EXISTS tbl_master_branch (branch_id int, branch_description varchar(100));
+CREATE TABLE tbl_master_products (prds_internalId varchar(10), prds_description varchar(100));
+CREATE TABLE tbl_master_insurerName (insu_internalId varchar(10), insu_nameOfCompany varchar(100));
+CREATE TABLE tbl_master_contactFamilyRelationship (femrel_id int, femrel_memberName varchar(100));
+CREATE TABLE tbl_master_bank (bnk_id varchar(10), bnk_bankName varchar(100), bnk_branchName varchar(100), bnk_micrno varchar(20));
+CREATE TABLE tbl_trans_contactBankDetails (cbd_cntId varchar(10), cbd_bankCode varchar(10), cbd_accountNumber varchar(30));
+CREATE TABLE tbl_master_productBrokingCode (pbc_productId varchar(10), pbc_code varchar(30));
+CREATE TABLE tbl_trans_InsMain (
+  trn_TransNo varchar(20) PRIMARY KEY,
+  trn_FinancialYear varchar(9),
+  trn_Company varchar(10),
+  trn_TransDate datetime,
+  trn_ContactId varchar(10),
+  trn_Branch int,
+  trn_AppNo varchar(50),
+  trn_Scheme varchar(10),
+  trn_PolicyNo varchar(50),
+  trn_PremiumAmt numeric(18,2),
+  trn_sumAssured numeric(18,2),
+  trn_transMode int,
+  trn_PPT int,
+  trn_PolicyTerm varchar(10),
+  trn_PaymentMode int,
+  trn_InstrNumber varchar(30),
+  trn_FirstAmount varchar(20),
+  trn_SubPayMode int,
+  trn_Fos varchar(10),
+  trn_Referal varchar(10),
+  trn_Telecaller varchar(10),
+  trn_AnnualPremium numeric(18,2),
+  trn_ChqDate datetime,
+  trn_Notes varchar(500),
+  trn_SubBroker varchar(10),
+  trn_CreditCardNo varchar(30),
+  trn_CreditCardExpiry datetime,
+  trn_LapseReason varchar(200),
+  trn_Status int,
+  trn_Proposer varchar(10),
+  trn_Nominee int,
+  trn_Bank varchar(10),
+  trn_SubsequentBankCode varchar(10),
+  trn_SchemeCompany varchar(10),
+  trn_BrokingCode varchar(30),
+  trn_TaxAmount numeric(18,2),
+  trn_NetAmount numeric(18,2),
+  trn_FreeLookupPeriod varchar(10),
+  trn_IssueDate datetime,
+  trn_RecDate datetime,
+  trn_LapsedDate datetime,
+  trn_Logindate datetime,
+  trn_DeliveryMode int,
+  trn_DeliveredBy varchar(10),
+  trn_DeliveryDate datetime,
+  trn_DeliveryReference varchar(100),
+  trn_BusinessClass int,
+  CreateDate datetime,
+  CreateUser int,
+  LastModifyDate datetime,
+  LastModifyUser int
+);
+CREATE TABLE tbl_trans_InsDetail (
+  trn_Id serial PRIMARY KEY,
+  trn_FinancialYear varchar(9),
+  trn_transNo varchar(20),
+  trn_PayMode int,
+  trn_PreminumAmt numeric(18,2),
+  trn_Bank varchar(10),
+  trn_ChequeNo varchar(30),
+  trn_ChequeDate datetime,
+  trn_instDate datetime,
+  trn_Status int,
+  trn_PaymentAmt numeric(18,2),
+  trn_payRecDate datetime,
+  trn_PaymentDate datetime,
+  CreateDate datetime,
+  CreateUser int
+);

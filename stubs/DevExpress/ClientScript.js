@@ -102,7 +102,7 @@ var dx = window.dx || (function () {
         GetDate: function () { return parseDate(this.GetText(), this.st.format); },
         SetDate: function (d) { this.SetText(d ? formatDate(d, this.st.format) : ''); }
     });
-    // Combo box: a <select>.
+    // Combo box: a select element.
     extend({
         GetSelectedIndex: function () { var el = this.GetMainElement(); return el ? el.selectedIndex : -1; },
         SetSelectedIndex: function (i) { var el = this.GetMainElement(); if (el) el.selectedIndex = i; },

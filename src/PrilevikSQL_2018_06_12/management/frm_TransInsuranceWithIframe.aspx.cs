@@ -533,7 +533,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     Updatefield += " ,trn_Logindate ='" + LoginDate.Value.ToString() + "'";
                 }
                 string DateField = "trn_status=" + drpPolicyStatus.SelectedValue;
-                string wField = "";
+                string wField = " trn_transNo='" + SqlText(ParamCheck[1]) + "'";
                 if (stIssueDate == "" && IssueDate.Value != null)
                 {
                     Updatefield += ",LastModifyDate=getdate(),LastModifyUser=" + System.Web.HttpContext.Current.Session["userid"].ToString();
