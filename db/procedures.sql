@@ -18,3 +18,74 @@ BEGIN
     DELETE FROM Master_IFSTradingEntity WHERE IFSENTITY_ID = PRC_IFSTEINSERTUPDATEFETCHDELETE.IFSENTITY_ID;
   END IF;
 END $$;
+
+-- F&O portfolio performance (PortfolioPerformanceFO.aspx): for each group (branch, or group of the type @grptype) and client,
+-- one row per series: B/F qty (before @fromdate; 'NA' = none), buys and sells up to @todate, booked P/L on the quantity closed
+-- at average prices, C/F qty and the average cost of the residual, MTM at the instrument's and the asset's close, total P/L and
+-- exposure, with the asset (MASTERPRODUCTID_), client (CUSTOMERID_) and group (GROUP_) totals.
+-- @clients and @Expiry are quoted lists, @Seriesid product ids or ALL, @instrutype the page's EQUITY_SERIES LIKE '..%' filter,
+-- @rpttype '1' open positions only; @MasterSegment, @mtmcalbasis, @PRINTCHK and @CHKDISTRIBUTION do not change the rows.
+CREATE FUNCTION Sp_PerformanceReportFO(companyid varchar, segment int, fromdate varchar, todate datetime, clients text DEFAULT NULL,
+  MasterSegment varchar DEFAULT NULL, Seriesid text DEFAULT 'ALL', Expiry text DEFAULT 'ALL', grptype varchar DEFAULT 'BRANCH',
+  mtmcalbasis varchar DEFAULT NULL, rpttype varchar DEFAULT '0', instrutype text DEFAULT NULL, PRINTCHK varchar DEFAULT NULL,
+  CHKDISTRIBUTION varchar DEFAULT NULL)
+RETURNS TABLE (GRPID varchar, GRPNAME varchar, CUSTOMERID varchar, CLIENTNAME text, UCC varchar, MASTERPRODUCTID int,
+  TICKERSYMBOL varchar, SERIES varchar, EXPIRY text, STRIKEPRICE numeric, BFQTY bigint, BUYQTY bigint, SELLQTY bigint,
+  BOOKEDPL numeric, CFQTY bigint, AVGCOSTRESEDUAL numeric, CLOSEPRICEINSTRU numeric, CLOSEPRICEASSET numeric,
+  MTMINSTRUCLOSE numeric, MTMASSETCLOSE numeric, TOTALPLINSTRUCLOSE numeric, TOTALPLASSETCLOSE numeric, EXPOSURE numeric,
+  MASTERPRODUCTID_BOOKEDPL numeric, MASTERPRODUCTID_MTMINSTRUCLOSE numeric, MASTERPRODUCTID_MTMASSETCLOSE numeric,
+  MASTERPRODUCTID_TOTALPLINSTRUCLOSE numeric, MASTERPRODUCTID_TOTALPLASSETCLOSE numeric, MASTERPRODUCTID_EXPOSURE numeric,
+  CUSTOMERID_BOOKEDPL numeric, CUSTOMERID_MTMINSTRUCLOSE numeric, CUSTOMERID_MTMASSETCLOSE numeric,
+  CUSTOMERID_TOTALPLINSTRUCLOSE numeric, CUSTOMERID_TOTALPLASSETCLOSE numeric, CUSTOMERID_EXPOSURE numeric,
+  GROUP_BOOKEDPL numeric, GROUP_MTMINSTRUCLOSE numeric, GROUP_MTMASSETCLOSE numeric,
+  GROUP_TOTALPLINSTRUCLOSE numeric, GROUP_TOTALPLASSETCLOSE numeric, GROUP_EXPOSURE numeric)
+LANGUAGE sql AS $$
+WITH t AS (
+  SELECT t.FOTrade_CustomerID cid, t.FOTrade_SeriesID sid, t.FOTrade_Quantity q, t.FOTrade_Price p,
+         coalesce(t.FOTrade_Date < nullif(fromdate, 'NA')::timestamp, false) bf
+  FROM Trans_FOTrades t JOIN master_equity e ON e.Equity_SeriesID = t.FOTrade_SeriesID
+  WHERE t.FOTrade_CompanyID = companyid AND t.FOTrade_SegmentID = segment AND t.FOTrade_Date::date <= todate::date
+    AND t.FOTrade_CustomerID = ANY (string_to_array(replace(clients, '''', ''), ','))
+    AND (Seriesid = 'ALL' OR e.Equity_ProductID::text = ANY (string_to_array(replace(Seriesid, ' ', ''), ',')))
+    AND (Expiry = 'ALL' OR to_char(e.Equity_EffectUntil, 'DD Mon YYYY') = ANY (string_to_array(replace(Expiry, '''', ''), ',')))
+    AND EXISTS (SELECT 1 FROM regexp_matches(instrutype, '''([^'']*)''', 'g') m WHERE e.Equity_Series LIKE m[1])),
+a AS (  -- the B/F position at the average price of its side; the period's buys and sells
+  SELECT cid, sid, sum(CASE WHEN bf THEN q ELSE 0 END) bfq,
+    coalesce(sum(CASE WHEN bf AND q > 0 THEN q * p END) / sum(CASE WHEN bf AND q > 0 THEN q END), 0) bfbuy,
+    coalesce(sum(CASE WHEN bf AND q < 0 THEN q * p END) / sum(CASE WHEN bf AND q < 0 THEN q END), 0) bfsell,
+    sum(CASE WHEN NOT bf AND q > 0 THEN q ELSE 0 END) buy, sum(CASE WHEN NOT bf AND q > 0 THEN q * p ELSE 0 END) buyv,
+    sum(CASE WHEN NOT bf AND q < 0 THEN -q ELSE 0 END) sell, sum(CASE WHEN NOT bf AND q < 0 THEN -q * p ELSE 0 END) sellv
+  FROM t GROUP BY cid, sid),
+b AS (  -- all bought (lq, lv) and all sold (sq, sv), the B/F position included
+  SELECT cid, sid, bfq, buy, sell, buy + greatest(bfq, 0) lq, buyv + greatest(bfq, 0) * bfbuy lv,
+         sell + greatest(-bfq, 0) sq, sellv + greatest(-bfq, 0) * bfsell sv FROM a),
+c AS (
+  SELECT cid, sid, bfq, buy, sell, lq - sq cf,
+    CASE WHEN lq > 0 AND sq > 0 THEN round(least(lq, sq) * (sv / sq - lv / lq), 2) ELSE 0 END booked,
+    CASE WHEN lq > sq THEN round(lv / lq, 2) WHEN lq < sq THEN round(sv / sq, 2) END avgcost FROM b),
+g AS (  -- the client's groups
+  SELECT b.branch_id::varchar gid, b.branch_description gname, ct.cnt_internalId gcid
+  FROM tbl_master_contact ct JOIN tbl_master_branch b ON b.branch_id = ct.cnt_branchid WHERE grptype = 'BRANCH'
+  UNION ALL
+  SELECT m.gpm_id::varchar, m.gpm_Description, tg.grp_contactId
+  FROM tbl_trans_group tg JOIN tbl_master_groupmaster m ON m.gpm_id = tg.grp_groupMaster WHERE m.gpm_Type = grptype),
+r AS (
+  SELECT g.gid, g.gname, c.cid, ltrim(concat_ws(' ', ct.cnt_firstName, nullif(ct.cnt_middleName, ''), ct.cnt_lastName)) cname,
+    ct.cnt_UCC ucc, e.Equity_ProductID pid, e.Equity_TickerSymbol sym, e.Equity_Series ser, e.Equity_EffectUntil ex,
+    round(nullif(e.Equity_StrikePrice, 0), 2) strike, c.bfq, c.buy, c.sell, c.booked, c.cf, c.avgcost,
+    round(cl.FOClose_Price, 2) ci, round(cl.FOClose_AssetPrice, 2) ca,
+    coalesce(round((cl.FOClose_Price - c.avgcost) * c.cf, 2), 0) mi, coalesce(round((cl.FOClose_AssetPrice - c.avgcost) * c.cf, 2), 0) ma,
+    coalesce(round(c.cf * cl.FOClose_Price, 2), 0) expo
+  FROM c JOIN g ON g.gcid = c.cid JOIN tbl_master_contact ct ON ct.cnt_internalId = c.cid
+  JOIN master_equity e ON e.Equity_SeriesID = c.sid
+  LEFT JOIN LATERAL (SELECT FOClose_Price, FOClose_AssetPrice FROM Trans_FOClosingRates
+    WHERE FOClose_SeriesID = c.sid AND FOClose_Date::date <= todate::date ORDER BY FOClose_Date DESC LIMIT 1) cl ON true
+  WHERE rpttype <> '1' OR c.cf <> 0)
+SELECT gid, gname, cid, cname, ucc, pid, sym, ser, to_char(ex, 'DD Mon YYYY'), strike, bfq, buy, sell, booked, cf, avgcost, ci, ca,
+  mi, ma, booked + mi, booked + ma, expo,
+  sum(booked) OVER p, sum(mi) OVER p, sum(ma) OVER p, sum(booked + mi) OVER p, sum(booked + ma) OVER p, sum(expo) OVER p,
+  sum(booked) OVER k, sum(mi) OVER k, sum(ma) OVER k, sum(booked + mi) OVER k, sum(booked + ma) OVER k, sum(expo) OVER k,
+  sum(booked) OVER w, sum(mi) OVER w, sum(ma) OVER w, sum(booked + mi) OVER w, sum(booked + ma) OVER w, sum(expo) OVER w
+FROM r WINDOW p AS (PARTITION BY gid, cid, pid), k AS (PARTITION BY gid, cid), w AS (PARTITION BY gid)
+ORDER BY gname, gid, cname, cid, sym, pid, ex, ser, strike
+$$;

@@ -118,3 +118,36 @@ CREATE TABLE tbl_trans_InsDetail (
   CreateDate datetime,
   CreateUser int
 );
+
+-- F&O portfolio performance (PortfolioPerformanceFO.aspx): clients, branches and groups, series, F&O trades and closing prices
+CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
+ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100), ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100),
+  ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100), ADD COLUMN IF NOT EXISTS cnt_UCC varchar(20), ADD COLUMN IF NOT EXISTS cnt_branchid int;
+CREATE TABLE IF NOT EXISTS tbl_master_branch (branch_id int, branch_description varchar(100));
+CREATE TABLE IF NOT EXISTS tbl_master_contactdpdetails (dpd_cntID varchar(10));
+ALTER TABLE tbl_master_contactdpdetails ADD COLUMN IF NOT EXISTS dpd_POA int;
+CREATE TABLE IF NOT EXISTS tbl_master_groupmaster (gpm_id int);
+ALTER TABLE tbl_master_groupmaster ADD COLUMN IF NOT EXISTS gpm_Description varchar(100), ADD COLUMN IF NOT EXISTS gpm_Type varchar(50);
+CREATE TABLE IF NOT EXISTS tbl_trans_group (grp_contactId varchar(10));
+ALTER TABLE tbl_trans_group ADD COLUMN IF NOT EXISTS grp_groupMaster int;
+CREATE TABLE IF NOT EXISTS master_equity (Equity_SeriesID int);
+ALTER TABLE master_equity ADD COLUMN IF NOT EXISTS Equity_ProductID int, ADD COLUMN IF NOT EXISTS Equity_TickerSymbol varchar(50),
+  ADD COLUMN IF NOT EXISTS Equity_Series varchar(20), ADD COLUMN IF NOT EXISTS Equity_StrikePrice numeric(18,4),
+  ADD COLUMN IF NOT EXISTS Equity_EffectUntil datetime;
+-- a trade's quantity is signed: bought > 0, sold < 0
+CREATE TABLE Trans_FOTrades (
+  FOTrade_CompanyID varchar(10),
+  FOTrade_SegmentID int,
+  FOTrade_CustomerID varchar(10),
+  FOTrade_SeriesID int,
+  FOTrade_Date datetime,
+  FOTrade_Quantity int,
+  FOTrade_Price numeric(18,4)
+);
+-- a series' closing price and its asset's on a day
+CREATE TABLE Trans_FOClosingRates (
+  FOClose_SeriesID int,
+  FOClose_Date datetime,
+  FOClose_Price numeric(18,4),
+  FOClose_AssetPrice numeric(18,4)
+);

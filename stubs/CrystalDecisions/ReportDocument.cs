@@ -1,5 +1,5 @@
 // Stand-in for the Crystal Reports renderer: ReportDocument takes rows and sends them as a simple PDF.
-// The PDF lists the report's name, the column names and each row's values as lines of Courier text; pictures are left blank.
+// The PDF lists the report's name, the column names and each row's values as lines of Courier text; pictures are left blank, each one given only named below the rows.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -67,6 +67,8 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
             lines.Add("");
             lines.Add(table.Rows.Count + " row(s)");
+            foreach (DataColumn c in table.Columns)   // a picture given in any row is named (it is drawn blank)
+                if (c.DataType == typeof(byte[]) && table.Select("[" + c.ColumnName + "] IS NOT NULL").Length > 0) lines.Add("picture: " + c.ColumnName);
             return lines;
         }
 

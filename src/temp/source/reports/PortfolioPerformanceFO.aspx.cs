@@ -1312,9 +1312,9 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
                 display += "<td align=\"left\" >&nbsp;</td>";
             }
         }
-        if (dt_clientdetails.Rows[0]["EXPOSURE"] != System.DBNull.Value)
+        if (dt_clientdetails.Rows[0]["CUSTOMERID_EXPOSURE"] != System.DBNull.Value)
         {
-            display += "<td align=\"right\" style=\"font-size:xx-small;\">" + dt_clientdetails.Rows[0]["EXPOSURE"].ToString() + "</td>";
+            display += "<td align=\"right\" style=\"font-size:xx-small;\">" + dt_clientdetails.Rows[0]["CUSTOMERID_EXPOSURE"].ToString() + "</td>";
         }
         else
         {
@@ -1426,9 +1426,9 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
                 display += "<td align=\"left\" >&nbsp;</td>";
             }
         }
-        if (dt_clientdetails.Rows[0]["EXPOSURE"] != System.DBNull.Value)
+        if (dt_clientdetails.Rows[0]["GROUP_EXPOSURE"] != System.DBNull.Value)
         {
-            display += "<td align=\"right\" style=\"font-size:xx-small;\">" + dt_clientdetails.Rows[0]["EXPOSURE"].ToString() + "</td>";
+            display += "<td align=\"right\" style=\"font-size:xx-small;\">" + dt_clientdetails.Rows[0]["GROUP_EXPOSURE"].ToString() + "</td>";
         }
         else
         {
