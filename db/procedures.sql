@@ -89,3 +89,34 @@ SELECT gid, gname, cid, cname, ucc, pid, sym, ser, to_char(ex, 'DD Mon YYYY'), s
 FROM r WINDOW p AS (PARTITION BY gid, cid, pid), k AS (PARTITION BY gid, cid), w AS (PARTITION BY gid)
 ORDER BY gname, gid, cname, cid, sym, pid, ex, ser, strike
 $$;
+
+-- Exchange fees (ExchangeTax.aspx): Save of a new fee and of a loaded one
+CREATE FUNCTION ExchangeFee_Insert(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
+  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
+  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
+  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
+  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int)
+RETURNS void LANGUAGE sql AS $$
+  INSERT INTO Config_ExchangeFee (ExchangeFee_CompanyID, ExchangeFee_SegmentID, ExchangeFee_GroupCode, ExchangeFee_BillNarration,
+    ExchangeFee_MainAccount, ExchangeFee_SubAccount, ExchangeFee_ProductType, ExchangeFee_ProductID, ExchangeFee_ExchangeID,
+    ExchangeFee_TradeType, ExchangeFee_TranType, ExchangeFee_Rate, ExchangeFee_RateType, ExchangeFee_CalculateOn, ExchangeFee_Decimals,
+    ExchangeFee_RoundOff, ExchangeFee_MinPerUnit, ExchangeFee_MaxPerUnit, ExchangeFee_MinPerTrade, ExchangeFee_MaxPerTrade,
+    ExchangeFee_ChargeCurrency, ExchangeFee_STApplicable, ExchangeFee_DateFrom, ExchangeFee_CreateUser, ExchangeFee_CreateTime, ExchangeFee_ModifyUser)
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25, $26);
+$$;
+CREATE FUNCTION ExchangeFee_Update(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
+  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
+  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
+  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
+  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime, ExchangeFee_ID int)
+RETURNS void LANGUAGE sql AS $$
+  UPDATE Config_ExchangeFee SET ExchangeFee_CompanyID = $1, ExchangeFee_SegmentID = $2, ExchangeFee_GroupCode = $3,
+    ExchangeFee_BillNarration = $4, ExchangeFee_MainAccount = $5, ExchangeFee_SubAccount = $6, ExchangeFee_ProductType = $7,
+    ExchangeFee_ProductID = $8, ExchangeFee_ExchangeID = $9, ExchangeFee_TradeType = $10, ExchangeFee_TranType = $11, ExchangeFee_Rate = $12,
+    ExchangeFee_RateType = $13, ExchangeFee_CalculateOn = $14, ExchangeFee_Decimals = $15, ExchangeFee_RoundOff = $16, ExchangeFee_MinPerUnit = $17,
+    ExchangeFee_MaxPerUnit = $18, ExchangeFee_MinPerTrade = $19, ExchangeFee_MaxPerTrade = $20, ExchangeFee_ChargeCurrency = $21,
+    ExchangeFee_STApplicable = $22, ExchangeFee_DateFrom = $23, ExchangeFee_ModifyUser = $24, ExchangeFee_ModifyDate = $25
+  WHERE ExchangeFee_ID = $26;
+$$;

@@ -151,3 +151,32 @@ CREATE TABLE Trans_FOClosingRates (
   FOClose_Price numeric(18,4),
   FOClose_AssetPrice numeric(18,4)
 );
+
+-- Exchange fees (ExchangeTax.aspx)
+CREATE TABLE Config_ExchangeFee (
+  ExchangeFee_ID serial PRIMARY KEY,
+  ExchangeFee_CompanyID varchar(10), ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar(20),
+  ExchangeFee_BillNarration varchar(200), ExchangeFee_MainAccount varchar(20), ExchangeFee_SubAccount varchar(20),
+  ExchangeFee_ProductType int, ExchangeFee_ProductID int, ExchangeFee_ExchangeID int,
+  ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric(18,4),
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int,
+  ExchangeFee_MinPerUnit numeric(18,4), ExchangeFee_MaxPerUnit numeric(18,4),
+  ExchangeFee_MinPerTrade numeric(18,4), ExchangeFee_MaxPerTrade numeric(18,4),
+  ExchangeFee_ChargeCurrency int, ExchangeFee_STApplicable int,
+  ExchangeFee_DateFrom datetime, ExchangeFee_DateTo datetime,
+  ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime
+);
+CREATE TABLE Config_ServTax (
+  ExchangeFee_ID int, ServTax_CompanyID varchar(10), ServTax_ExchangeSegmentID int, ServTax_DateFrom datetime,
+  ServTax_Rate numeric(18,4), ServTax_EduCess numeric(18,4), ServTax_HgrEduCess numeric(18,4), ServTax_ChargeTo varchar(10),
+  ServTax_GnAcCodeRealised varchar(20), ServTax_SbAcCodeRealised varchar(20), ServTax_GnAcCodeUnRealised varchar(20),
+  ServTax_SbAcCodeUnRealised varchar(20), ServTax_ChargeGroupID varchar(20), ServTax_SBC numeric(18,4), ServTax_KKC numeric(18,4)
+);
+CREATE TABLE IF NOT EXISTS tbl_master_segment (seg_id int, seg_name varchar(50));
+CREATE TABLE IF NOT EXISTS tbl_master_company (cmp_internalId varchar(10), cmp_Name varchar(100));
+CREATE TABLE IF NOT EXISTS Master_ChargeGroup (ChargeGroup_Code varchar(20), ChargeGroup_Name varchar(100), ChargeGroup_Type int);
+CREATE TABLE IF NOT EXISTS Master_Exchange (Exchange_ID int, Exchange_Name varchar(100), Exchange_ShortName varchar(20));
+CREATE TABLE IF NOT EXISTS Master_Currency (Currency_ID int, Currency_Name varchar(50), Currency_AlphaCode varchar(3));
+CREATE TABLE IF NOT EXISTS Master_MainAccount (MainAccount_AccountCode varchar(20), MainAccount_Name varchar(100));
+CREATE TABLE IF NOT EXISTS Master_SubAccount (SubAccount_Code varchar(20), SubAccount_Name varchar(100));
+CREATE TABLE IF NOT EXISTS Master_Products (Products_ID int, Products_Name varchar(100), Products_ShortName varchar(50));

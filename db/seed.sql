@@ -10,3 +10,9 @@ INSERT INTO tbl_master_menu VALUES
   (5, 'Brokerage Detail', '/braraLia/Management/BrokerageDetail.aspx'),
   (6, 'F&O Portfolio Performance', '/temp/source/reports/PortfolioPerformanceFO.aspx');
 INSERT INTO tbl_trans_access SELECT 1, mnu_id FROM tbl_master_menu;
+
+-- Exchange fees (ExchangeTax.aspx): the session's company and segment
+INSERT INTO tbl_master_company (cmp_internalId, cmp_Name)
+  SELECT 'COR0000001', 'Demo Securities Ltd' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_company WHERE cmp_internalId = 'COR0000001');
+INSERT INTO tbl_master_segment (seg_id, seg_name)
+  SELECT 1, 'NSE-CM' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_segment WHERE seg_id = 1);

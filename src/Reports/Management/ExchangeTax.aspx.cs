@@ -566,7 +566,7 @@ public partial class management_ExchangeTax : System.Web.UI.Page, System.Web.Ses
                         chk = "checked";
 
                         this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript21", "<script>ALERT('');</script>");
-                        if (ddlRateType.SelectedItem.ToString() == "2")
+                        if (ddlRateType.SelectedItem.Value.ToString() == "2")
                         {
                             this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript2176", "<script>OnTaxChangedFromPage('2');</script>");
                         }
