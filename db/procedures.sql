@@ -120,3 +120,38 @@ RETURNS void LANGUAGE sql AS $$
     ExchangeFee_STApplicable = $22, ExchangeFee_DateFrom = $23, ExchangeFee_ModifyUser = $24, ExchangeFee_ModifyDate = $25
   WHERE ExchangeFee_ID = $26;
 $$;
+
+-- Brokerage detail (BrokerageDetail.aspx): Save of a new detail. RT 0: the same combination exists; 1: its instrument type
+-- overlaps one of the same combination ("All" against a single type); 2: saved, dID is the new detail. No market segment is 0, as in SQL Server.
+CREATE FUNCTION BrokerageDetailInsert(BrokerageDetail_MainID int, BrokerageDetail_MktSegment varchar, BrokerageDetail_BrkgFor varchar,
+  BrokerageDetail_InstrType varchar, BrokerageDetail_BrkgType varchar, BrokerageDetail_TranType varchar, BrokerageDetail_CalculateOn varchar,
+  BrokerageDetail_MinPer varchar, BrokerageDetail_MaxPer varchar, BrokerageDetail_FlatPer varchar, BrokerageDetail_Rate numeric,
+  BrokerageDetail_MinAmount numeric, BrokerageDetail_MaxAmount numeric, BrokerageDetail_ActAmount numeric, BrokerageDetail_FlatRate numeric,
+  BrokerageDetail_ProductID varchar, BrokerageDetail_SlabCode varchar, BrokerageDetail_CreateUser varchar,
+  BrokerageDetail_CreateDateTime varchar, BrokerageDetail_ModifyUser varchar, BrokerageDetail_FinMinPerLot varchar,
+  OUT RT int, OUT dID bigint)
+LANGUAGE plpgsql AS $$
+DECLARE
+  mkt int := COALESCE(NULLIF(BrokerageDetail_MktSegment, ''), '0')::int; inst int := NULLIF(BrokerageDetail_InstrType, '')::int;
+  same Config_BrokerageDetail;
+BEGIN
+  SELECT * INTO same FROM Config_BrokerageDetail d WHERE d.BrokerageDetail_MainID = $1 AND d.BrokerageDetail_MktSegment IS NOT DISTINCT FROM mkt
+     AND d.BrokerageDetail_BrkgFor IS NOT DISTINCT FROM NULLIF($3, '')::int AND d.BrokerageDetail_ProductID = trim($16)
+     AND d.BrokerageDetail_BrkgType IS NOT DISTINCT FROM NULLIF($5, '')::int AND d.BrokerageDetail_TranType IS NOT DISTINCT FROM NULLIF($6, '')::int
+     AND (d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst OR d.BrokerageDetail_InstrType = 1 OR inst = 1)
+   ORDER BY d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst DESC LIMIT 1;
+  IF FOUND THEN
+    RT := CASE WHEN same.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst THEN 0 ELSE 1 END;
+    RETURN;
+  END IF;
+  INSERT INTO Config_BrokerageDetail (BrokerageDetail_MainID, BrokerageDetail_MktSegment, BrokerageDetail_BrkgFor, BrokerageDetail_InstrType,
+    BrokerageDetail_ProductID, BrokerageDetail_BrkgType, BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_FlatRate,
+    BrokerageDetail_FlatPer, BrokerageDetail_Rate, BrokerageDetail_MinAmount, BrokerageDetail_MinPer, BrokerageDetail_MaxAmount,
+    BrokerageDetail_ActAmount, BrokerageDetail_MaxPer, BrokerageDetail_SlabCode, BrokerageDetail_CreateUser, BrokerageDetail_CreateDateTime,
+    BrokerageDetail_ModifyUser, BrokerageDetail_FinMinPerLot)
+  VALUES ($1, mkt, NULLIF($3, '')::int, inst, trim($16), NULLIF($5, '')::int, NULLIF($6, '')::int, NULLIF($7, '')::int, $15,
+    NULLIF($10, '')::int, $11, $12, NULLIF($8, '')::int, $13, $14, NULLIF($9, '')::int, trim($17), NULLIF($18, '')::int,
+    NULLIF($19, '')::datetime, NULLIF($20, '')::int, NULLIF($21, '')::numeric)
+  RETURNING BrokerageDetail_ID INTO dID;
+  RT := 2;
+END $$;

@@ -180,3 +180,38 @@ CREATE TABLE IF NOT EXISTS Master_Currency (Currency_ID int, Currency_Name varch
 CREATE TABLE IF NOT EXISTS Master_MainAccount (MainAccount_AccountCode varchar(20), MainAccount_Name varchar(100));
 CREATE TABLE IF NOT EXISTS Master_SubAccount (SubAccount_Code varchar(20), SubAccount_Name varchar(100));
 CREATE TABLE IF NOT EXISTS Master_Products (Products_ID int, Products_Name varchar(100), Products_ShortName varchar(50));
+
+-- Brokerage detail (BrokerageDetail.aspx)
+CREATE TABLE Config_BrokerageMain (
+  BrokerageMain_ID int PRIMARY KEY, BrokerageMain_CustomerID varchar(20), BrokerageMain_Type varchar(10), BrokerageMain_SegmentID int,
+  BrokerageMain_BrkgDecimals int, BrokerageMain_MktDecimals int, BrokerageMain_NetDecimals int
+);
+-- Column order matters: the log is filled with "select *,'U'" from the detail.
+CREATE TABLE Config_BrokerageDetail (
+  BrokerageDetail_ID serial PRIMARY KEY, BrokerageDetail_MainID int, BrokerageDetail_MktSegment int, BrokerageDetail_BrkgFor int,
+  BrokerageDetail_InstrType int, BrokerageDetail_ProductID varchar(20), BrokerageDetail_BrkgType int, BrokerageDetail_TranType int,
+  BrokerageDetail_CalculateOn int, BrokerageDetail_FlatRate numeric(18,4), BrokerageDetail_FlatPer int, BrokerageDetail_Rate numeric(18,4),
+  BrokerageDetail_MinAmount numeric(18,4), BrokerageDetail_MinPer int, BrokerageDetail_MaxAmount numeric(18,4),
+  BrokerageDetail_ActAmount numeric(18,4), BrokerageDetail_MaxPer int, BrokerageDetail_SlabCode varchar(20),
+  BrokerageDetail_CreateUser int, BrokerageDetail_CreateDateTime datetime, BrokerageDetail_ModifyUser int,
+  BrokerageDetail_ModifyDateTime datetime, BrokerageDetail_FinMinPerLot numeric(18,4)
+);
+CREATE TABLE Config_BrokerageDetail_Log (LIKE Config_BrokerageDetail);
+ALTER TABLE Config_BrokerageDetail_Log ADD COLUMN BrokerageDetail_status char(1);
+CREATE TABLE Master_BrokerageSlab (BrokerageSlab_Code varchar(20));
+CREATE TABLE IF NOT EXISTS tbl_master_companyExchange (exch_internalId int);
+ALTER TABLE tbl_master_companyExchange ADD COLUMN IF NOT EXISTS exch_exchId varchar(10), ADD COLUMN IF NOT EXISTS exch_segmentId varchar(10);
+CREATE TABLE IF NOT EXISTS tbl_master_exchange (exh_cntId varchar(10));
+ALTER TABLE tbl_master_exchange ADD COLUMN IF NOT EXISTS exh_shortName varchar(20);
+ALTER TABLE Master_Exchange ADD COLUMN IF NOT EXISTS Exchange_IsCommodity char(1);
+CREATE TABLE IF NOT EXISTS Master_Equity (Equity_SeriesID int);
+ALTER TABLE Master_Equity ADD COLUMN IF NOT EXISTS Equity_ExchSegmentID int, ADD COLUMN IF NOT EXISTS Equity_TickerSymbol varchar(50),
+  ADD COLUMN IF NOT EXISTS Equity_TickerCode varchar(20), ADD COLUMN IF NOT EXISTS Equity_Series varchar(20),
+  ADD COLUMN IF NOT EXISTS Equity_FOIdentifier varchar(20), ADD COLUMN IF NOT EXISTS Equity_StrikePrice numeric(18,4),
+  ADD COLUMN IF NOT EXISTS Equity_EffectUntil datetime;
+CREATE TABLE master_commodity (
+  Commodity_ProductSeriesID int, Commodity_ExchangeSegmentID int, Commodity_ExchangeID int, Commodity_TickerSymbol varchar(50),
+  Commodity_Identifier varchar(20), Commodity_TickerSeries varchar(20), Commodity_StrikePrice numeric(18,4), Commodity_EffectiveDate datetime
+);
+ALTER TABLE Master_Products ADD COLUMN IF NOT EXISTS Products_ProductTypeID int;
+CREATE TABLE Master_ProductTypes (ProductType_ID int, ProductType_Name varchar(50));

@@ -16,3 +16,7 @@ INSERT INTO tbl_master_company (cmp_internalId, cmp_Name)
   SELECT 'COR0000001', 'Demo Securities Ltd' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_company WHERE cmp_internalId = 'COR0000001');
 INSERT INTO tbl_master_segment (seg_id, seg_name)
   SELECT 1, 'NSE-CM' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_segment WHERE seg_id = 1);
+
+-- Brokerage detail (BrokerageDetail.aspx): the brokerage that Login.aspx links to (?id=ADD/500/NSE-CM) and its customer
+INSERT INTO Config_BrokerageMain VALUES (500, 'CL0000500', 'C', 500, 2, 2, 2);
+INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_ucc) VALUES ('CL0000500', 'Demo', '', 'Client', 'UCC500');

@@ -18,7 +18,7 @@
                 <li><a href="ERP.OMS.Management.Activities/management/frm_sttregister_iframe.aspx">STT register</a></li>
                 <li><a href="PrilevikSQL_2018_06_12/management/frm_TransInsuranceWithIframe.aspx">Insurance business</a></li>
                 <li><a href="Reports/Management/ExchangeTax.aspx?id=ADD">Exchange fees</a></li>
-                <li><a href="braraLia/Management/BrokerageDetail.aspx?id=ADD/1/1">Brokerage detail</a></li>
+                <li><a href="braraLia/Management/BrokerageDetail.aspx?id=ADD/500/NSE-CM">Brokerage detail</a></li>
                 <li><a href="temp/source/reports/PortfolioPerformanceFO.aspx">F&amp;O portfolio performance</a></li>
             </ul>
         </asp:Panel>

@@ -11,7 +11,7 @@ using DevExpress.Web.ASPxClasses;
 
 namespace DevExpress.Web.ASPxEditors
 {
-    // Kept only: the stand-in text box does not mask its input.
+    // The text box shows its mask as data-mask but does not mask its input.
     public class MaskSettings
     {
         public string Mask { get; set; }
@@ -52,12 +52,20 @@ namespace DevExpress.Web.ASPxEditors
             if (posted != null && IsEnabled) Text = posted;
             return false;
         }
+        // The mask is kept across post-backs and shown as data-mask (it is not applied).
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (maskSettings.Mask != null) ViewState["Mask"] = maskSettings.Mask;
+            else maskSettings.Mask = (string)ViewState["Mask"];
+        }
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Text);
+            if (!string.IsNullOrEmpty(maskSettings.Mask)) writer.AddAttribute("data-mask", maskSettings.Mask);
         }
     }
 
@@ -157,6 +165,8 @@ namespace DevExpress.Web.ASPxEditors
         public int IndexOfValue(object value) { return IndexOf(FindByValue(value)); }
     }
 
+    public enum DropDownStyle { DropDownList, DropDown }
+
     // <select name="UniqueID"> of its Items (declared, added, or bound from DataSource/DataSourceID with TextField/ValueField).
     // Items and the selection live in ViewState; a Value or Text set before the items are bound is applied once they are.
     public class ASPxComboBox : ASPxWebControl
@@ -178,6 +188,12 @@ namespace DevExpress.Web.ASPxEditors
             get { return (bool?)ViewState["AutoPostBack"] ?? false; }
             set { ViewState["AutoPostBack"] = value; }
         }
+        // DropDown: a Text that is no item's text is kept as the value, drawn as an item of its own.
+        public DropDownStyle DropDownStyle
+        {
+            get { return (DropDownStyle)((int?)ViewState["DropDownStyle"] ?? 0); }
+            set { ViewState["DropDownStyle"] = (int)value; }
+        }
         public int SelectedIndex
         {
             get { int i = (int?)ViewState["SelectedIndex"] ?? -1; return i < items.Count ? i : -1; }
@@ -196,7 +212,13 @@ namespace DevExpress.Web.ASPxEditors
         public string Text
         {
             get { return SelectedItem == null ? "" : SelectedItem.Text; }
-            set { SelectedIndex = items.IndexOf(items.FindByText(value)); if (SelectedIndex < 0 && !string.IsNullOrEmpty(value)) pendingText = value; }
+            set
+            {
+                SelectedIndex = items.IndexOf(items.FindByText(value));
+                if (SelectedIndex >= 0 || string.IsNullOrEmpty(value)) return;
+                if (DropDownStyle == DropDownStyle.DropDown) SelectedItem = items.Add(value, value);
+                else pendingText = value;
+            }
         }
         public event CallbackEventHandlerBase Callback;
         public event EventHandler SelectedIndexChanged;

@@ -183,7 +183,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
                 txtactamt.MaskSettings.Mask = "<0..999999999999999999g>.<00..>";
 
             }
-            if (minvalue == 1)
+            else if (minvalue == 1)
             {
                 txtflatamt.MaskSettings.Mask = "<0..99999999999999999g>.<00..9>";
                 txtmaxamt.MaskSettings.Mask = "<0..99999999999999999g>.<00..9>";
@@ -1304,7 +1304,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
            ",BrokerageDetail_Rate=" + rate + ",BrokerageDetail_MinAmount=" + minamt + ",BrokerageDetail_MinPer=" + minper + ",BrokerageDetail_MaxAmount=" + maxamt + ",BrokerageDetail_ActAmount=" + actamt + ",BrokerageDetail_MaxPer=" + maxper +
             ",BrokerageDetail_SlabCode='" + brokerageslab.Replace("'", "''") + "',BrokerageDetail_CreateUser=" + createuser + ",BrokerageDetail_ModifyUser=" + lastmodifyuser +
             ",BrokerageDetail_ModifyDateTime='" + modifydate + "',BrokerageDetail_FinMinPerLot='" + txtFinMinPerLott.Value.ToString().Replace("'", "''") + "'";
-            oDBEngine.InsertDataFromAnotherTable("Config_BrokerageDetail_Log(BrokerageDetail_ID, BrokerageDetail_MainID, BrokerageDetail_MktSegment, BrokerageDetail_BrkgFor, BrokerageDetail_InstrType, BrokerageDetail_ProductID, BrokerageDetail_BrkgType, BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_FlatRate,BrokerageDetail_FlatPer,BrokerageDetail_Rate,BrokerageDetail_MinAmount,BrokerageDetail_MinPer,BrokerageDetail_MaxAmount,BrokerageDetail_ActAmount,BrokerageDetail_MaxPer,BrokerageDetail_SlabCode,BrokerageDetail_CreateUser,BrokerageDetail_CreateDateTime,BrokerageDetail_ModifyUser,BrokerageDetail_ModifyDateTime,BrokerageDetail_status,,BrokerageDetail_FinMinPerLot)", " Config_BrokerageDetail", "*,'U'", " BrokerageDetail_ID='" + HttpContext.Current.Session["KeyVal"].ToString() + "'");
+            oDBEngine.InsertDataFromAnotherTable("Config_BrokerageDetail_Log(BrokerageDetail_ID, BrokerageDetail_MainID, BrokerageDetail_MktSegment, BrokerageDetail_BrkgFor, BrokerageDetail_InstrType, BrokerageDetail_ProductID, BrokerageDetail_BrkgType, BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_FlatRate,BrokerageDetail_FlatPer,BrokerageDetail_Rate,BrokerageDetail_MinAmount,BrokerageDetail_MinPer,BrokerageDetail_MaxAmount,BrokerageDetail_ActAmount,BrokerageDetail_MaxPer,BrokerageDetail_SlabCode,BrokerageDetail_CreateUser,BrokerageDetail_CreateDateTime,BrokerageDetail_ModifyUser,BrokerageDetail_ModifyDateTime,BrokerageDetail_FinMinPerLot,BrokerageDetail_status)", " Config_BrokerageDetail", "*,'U'", " BrokerageDetail_ID='" + HttpContext.Current.Session["KeyVal"].ToString() + "'");
             oDBEngine.SetFieldValue("Config_BrokerageDetail", us2, " BrokerageDetail_ID='" + HttpContext.Current.Session["KeyVal"].ToString() + "'");
             string ui = HttpContext.Current.Session["KeyVal"].ToString() + "/0/1";
             string sa = "";

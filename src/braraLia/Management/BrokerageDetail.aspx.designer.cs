@@ -5,11 +5,11 @@ public partial class management_BrokerageDetail
     protected global::System.Web.UI.WebControls.DropDownList ddlbrokerageslab;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlbrokeragetype;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlcalculateon;
-    protected global::System.Web.UI.WebControls.DropDownList ddlflatper;
+    protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlflatper;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlinstrumenttype;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlmarketseg;
-    protected global::System.Web.UI.WebControls.DropDownList ddlmaxper;
-    protected global::System.Web.UI.WebControls.DropDownList ddlminper;
+    protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlmaxper;
+    protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddlminper;
     protected global::System.Web.UI.WebControls.DropDownList ddlpremium;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox ddltransttype;
     protected global::System.Web.UI.WebControls.HiddenField hddnSeg;
