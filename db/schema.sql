@@ -215,3 +215,56 @@ CREATE TABLE master_commodity (
 );
 ALTER TABLE Master_Products ADD COLUMN IF NOT EXISTS Products_ProductTypeID int;
 CREATE TABLE Master_ProductTypes (ProductType_ID int, ProductType_Name varchar(50));
+
+-- STT register (frm_sttregister_iframe.aspx)
+CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
+ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100),
+  ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100), ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100);
+CREATE TABLE master_settlements (
+  Settlements_ExchangeSegmentID int,
+  Settlements_Number varchar(7),
+  Settlements_TypeSuffix varchar(1),
+  Settlements_StartDateTime datetime
+);
+CREATE TABLE Trans_SttaxSummary (
+  SttaxSummary_ID int PRIMARY KEY,
+  SttaxSummary_CompanyID varchar(10),
+  SttaxSummary_SegmentID int,
+  SttaxSummary_BranchID int,
+  SttaxSummary_FinYear varchar(9),
+  SttaxSummary_STTDate datetime,
+  SttaxSummary_Type varchar(4),
+  SttaxSummary_CustomerID varchar(10),
+  SttaxSummary_CustomerUcc varchar(20),
+  SttaxSummary_SettlementNumber varchar(7),
+  SttaxSummary_SettlementType varchar(1),
+  SttaxSummary_CntrNo varchar(20),
+  SttaxSummary_TotalSTT numeric(18,4),
+  SttaxSummary_RoundOffAmount numeric(18,4),
+  SttaxSummary_NetSTT numeric(18,4)
+);
+CREATE TABLE Trans_Sttax (
+  Sttax_CompanyID varchar(10),
+  Sttax_SegmentID int,
+  Sttax_BranchID int,
+  Sttax_FinYear varchar(9),
+  Sttax_STTDate datetime,
+  Sttax_Type varchar(4),
+  Sttax_CustomerID varchar(10),
+  Sttax_SettlementNumber varchar(7),
+  Sttax_SettlementType varchar(1),
+  Sttax_SecuritySymbol varchar(20),
+  Sttax_SecuritySeries varchar(2),
+  Sttax_SecurityCode varchar(20),
+  Sttax_DeliveryBuyQuantity numeric(18,6),
+  Sttax_DeliveryBuyValue numeric(18,4),
+  Sttax_AverageRate numeric(18,4),
+  Sttax_DeliveryBuyStt numeric(18,4),
+  Sttax_DeliverySaleQuantity numeric(18,6),
+  Sttax_DeliverySaleValue numeric(18,4),
+  Sttax_DeliverySaleStt numeric(18,4),
+  Sttax_DifferenceSaleQuantity numeric(18,6),
+  Sttax_DifferenceSaleValue numeric(18,4),
+  Sttax_DifferenceStt numeric(18,4),
+  Sttax_TotalStt numeric(18,4)
+);

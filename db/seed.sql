@@ -20,3 +20,6 @@ INSERT INTO tbl_master_segment (seg_id, seg_name)
 -- Brokerage detail (BrokerageDetail.aspx): the brokerage that Login.aspx links to (?id=ADD/500/NSE-CM) and its customer
 INSERT INTO Config_BrokerageMain VALUES (500, 'CL0000500', 'C', 500, 2, 2, 2);
 INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_ucc) VALUES ('CL0000500', 'Demo', '', 'Client', 'UCC500');
+
+-- STT register (frm_sttregister_iframe.aspx): the session's last settlement 2026234N
+INSERT INTO master_settlements VALUES (1, '2026234', 'N', '2026-12-09');

@@ -225,7 +225,10 @@ namespace DevExpress.Web.ASPxClasses
             if (!string.IsNullOrEmpty(dataSourceID))
             {
                 IEnumerable result = null;
-                FindDataSource(dataSourceID).GetView("").Select(DataSourceSelectArguments.Empty, delegate(IEnumerable d) { result = d; });
+                IDataSource source = FindDataSource(dataSourceID);
+                // ASP.NET selects no rows for an empty SelectCommand (Mono's SqlDataSource throws).
+                if (source is SqlDataSource && string.IsNullOrEmpty(((SqlDataSource)source).SelectCommand)) return new object[0];
+                source.GetView("").Select(DataSourceSelectArguments.Empty, delegate(IEnumerable d) { result = d; });
                 return result ?? new object[0];
             }
             if (dataSource is System.Data.DataSet) dataSource = ((System.Data.DataSet)dataSource).Tables[0];

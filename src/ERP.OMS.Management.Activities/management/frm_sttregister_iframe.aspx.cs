@@ -37,6 +37,7 @@ public class management_frm_sttregister_iframe : System.Web.UI.Page, System.Web.
         if (HttpContext.Current.Session["userid"] == null)
         {
             this.Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            return;
         }
 
         if (!IsPostBack)
