@@ -19,6 +19,72 @@ BEGIN
   END IF;
 END $$;
 
+-- Exchange fees (ExchangeTax.aspx): Save of a new fee and of a loaded one
+CREATE FUNCTION ExchangeFee_Insert(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
+  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
+  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
+  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
+  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int)
+RETURNS void LANGUAGE sql AS $$
+  INSERT INTO Config_ExchangeFee (ExchangeFee_CompanyID, ExchangeFee_SegmentID, ExchangeFee_GroupCode, ExchangeFee_BillNarration,
+    ExchangeFee_MainAccount, ExchangeFee_SubAccount, ExchangeFee_ProductType, ExchangeFee_ProductID, ExchangeFee_ExchangeID,
+    ExchangeFee_TradeType, ExchangeFee_TranType, ExchangeFee_Rate, ExchangeFee_RateType, ExchangeFee_CalculateOn, ExchangeFee_Decimals,
+    ExchangeFee_RoundOff, ExchangeFee_MinPerUnit, ExchangeFee_MaxPerUnit, ExchangeFee_MinPerTrade, ExchangeFee_MaxPerTrade,
+    ExchangeFee_ChargeCurrency, ExchangeFee_STApplicable, ExchangeFee_DateFrom, ExchangeFee_CreateUser, ExchangeFee_CreateTime, ExchangeFee_ModifyUser)
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25, $26);
+$$;
+CREATE FUNCTION ExchangeFee_Update(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
+  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
+  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
+  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
+  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime, ExchangeFee_ID int)
+RETURNS void LANGUAGE sql AS $$
+  UPDATE Config_ExchangeFee SET ExchangeFee_CompanyID = $1, ExchangeFee_SegmentID = $2, ExchangeFee_GroupCode = $3,
+    ExchangeFee_BillNarration = $4, ExchangeFee_MainAccount = $5, ExchangeFee_SubAccount = $6, ExchangeFee_ProductType = $7,
+    ExchangeFee_ProductID = $8, ExchangeFee_ExchangeID = $9, ExchangeFee_TradeType = $10, ExchangeFee_TranType = $11, ExchangeFee_Rate = $12,
+    ExchangeFee_RateType = $13, ExchangeFee_CalculateOn = $14, ExchangeFee_Decimals = $15, ExchangeFee_RoundOff = $16, ExchangeFee_MinPerUnit = $17,
+    ExchangeFee_MaxPerUnit = $18, ExchangeFee_MinPerTrade = $19, ExchangeFee_MaxPerTrade = $20, ExchangeFee_ChargeCurrency = $21,
+    ExchangeFee_STApplicable = $22, ExchangeFee_DateFrom = $23, ExchangeFee_ModifyUser = $24, ExchangeFee_ModifyDate = $25
+  WHERE ExchangeFee_ID = $26;
+$$;
+
+-- Brokerage detail (BrokerageDetail.aspx): Save of a new detail. RT 0: the same combination exists; 1: its instrument type
+-- overlaps one of the same combination ("All" against a single type); 2: saved, dID is the new detail. No market segment is 0, as in SQL Server.
+CREATE FUNCTION BrokerageDetailInsert(BrokerageDetail_MainID int, BrokerageDetail_MktSegment varchar, BrokerageDetail_BrkgFor varchar,
+  BrokerageDetail_InstrType varchar, BrokerageDetail_BrkgType varchar, BrokerageDetail_TranType varchar, BrokerageDetail_CalculateOn varchar,
+  BrokerageDetail_MinPer varchar, BrokerageDetail_MaxPer varchar, BrokerageDetail_FlatPer varchar, BrokerageDetail_Rate numeric,
+  BrokerageDetail_MinAmount numeric, BrokerageDetail_MaxAmount numeric, BrokerageDetail_ActAmount numeric, BrokerageDetail_FlatRate numeric,
+  BrokerageDetail_ProductID varchar, BrokerageDetail_SlabCode varchar, BrokerageDetail_CreateUser varchar,
+  BrokerageDetail_CreateDateTime varchar, BrokerageDetail_ModifyUser varchar, BrokerageDetail_FinMinPerLot varchar,
+  OUT RT int, OUT dID bigint)
+LANGUAGE plpgsql AS $$
+DECLARE
+  mkt int := COALESCE(NULLIF(BrokerageDetail_MktSegment, ''), '0')::int; inst int := NULLIF(BrokerageDetail_InstrType, '')::int;
+  same Config_BrokerageDetail;
+BEGIN
+  SELECT * INTO same FROM Config_BrokerageDetail d WHERE d.BrokerageDetail_MainID = $1 AND d.BrokerageDetail_MktSegment IS NOT DISTINCT FROM mkt
+     AND d.BrokerageDetail_BrkgFor IS NOT DISTINCT FROM NULLIF($3, '')::int AND d.BrokerageDetail_ProductID = trim($16)
+     AND d.BrokerageDetail_BrkgType IS NOT DISTINCT FROM NULLIF($5, '')::int AND d.BrokerageDetail_TranType IS NOT DISTINCT FROM NULLIF($6, '')::int
+     AND (d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst OR d.BrokerageDetail_InstrType = 1 OR inst = 1)
+   ORDER BY d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst DESC LIMIT 1;
+  IF FOUND THEN
+    RT := CASE WHEN same.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst THEN 0 ELSE 1 END;
+    RETURN;
+  END IF;
+  INSERT INTO Config_BrokerageDetail (BrokerageDetail_MainID, BrokerageDetail_MktSegment, BrokerageDetail_BrkgFor, BrokerageDetail_InstrType,
+    BrokerageDetail_ProductID, BrokerageDetail_BrkgType, BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_FlatRate,
+    BrokerageDetail_FlatPer, BrokerageDetail_Rate, BrokerageDetail_MinAmount, BrokerageDetail_MinPer, BrokerageDetail_MaxAmount,
+    BrokerageDetail_ActAmount, BrokerageDetail_MaxPer, BrokerageDetail_SlabCode, BrokerageDetail_CreateUser, BrokerageDetail_CreateDateTime,
+    BrokerageDetail_ModifyUser, BrokerageDetail_FinMinPerLot)
+  VALUES ($1, mkt, NULLIF($3, '')::int, inst, trim($16), NULLIF($5, '')::int, NULLIF($6, '')::int, NULLIF($7, '')::int, $15,
+    NULLIF($10, '')::int, $11, $12, NULLIF($8, '')::int, $13, $14, NULLIF($9, '')::int, trim($17), NULLIF($18, '')::int,
+    NULLIF($19, '')::datetime, NULLIF($20, '')::int, NULLIF($21, '')::numeric)
+  RETURNING BrokerageDetail_ID INTO dID;
+  RT := 2;
+END $$;
+
 -- F&O portfolio performance (PortfolioPerformanceFO.aspx): for each group (branch, or group of the type @grptype) and client,
 -- one row per series: B/F qty (before @fromdate; 'NA' = none), buys and sells up to @todate, booked P/L on the quantity closed
 -- at average prices, C/F qty and the average cost of the residual, MTM at the instrument's and the asset's close, total P/L and
@@ -89,69 +155,3 @@ SELECT gid, gname, cid, cname, ucc, pid, sym, ser, to_char(ex, 'DD Mon YYYY'), s
 FROM r WINDOW p AS (PARTITION BY gid, cid, pid), k AS (PARTITION BY gid, cid), w AS (PARTITION BY gid)
 ORDER BY gname, gid, cname, cid, sym, pid, ex, ser, strike
 $$;
-
--- Exchange fees (ExchangeTax.aspx): Save of a new fee and of a loaded one
-CREATE FUNCTION ExchangeFee_Insert(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
-  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
-  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
-  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
-  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
-  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int)
-RETURNS void LANGUAGE sql AS $$
-  INSERT INTO Config_ExchangeFee (ExchangeFee_CompanyID, ExchangeFee_SegmentID, ExchangeFee_GroupCode, ExchangeFee_BillNarration,
-    ExchangeFee_MainAccount, ExchangeFee_SubAccount, ExchangeFee_ProductType, ExchangeFee_ProductID, ExchangeFee_ExchangeID,
-    ExchangeFee_TradeType, ExchangeFee_TranType, ExchangeFee_Rate, ExchangeFee_RateType, ExchangeFee_CalculateOn, ExchangeFee_Decimals,
-    ExchangeFee_RoundOff, ExchangeFee_MinPerUnit, ExchangeFee_MaxPerUnit, ExchangeFee_MinPerTrade, ExchangeFee_MaxPerTrade,
-    ExchangeFee_ChargeCurrency, ExchangeFee_STApplicable, ExchangeFee_DateFrom, ExchangeFee_CreateUser, ExchangeFee_CreateTime, ExchangeFee_ModifyUser)
-  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25, $26);
-$$;
-CREATE FUNCTION ExchangeFee_Update(ExchangeFee_CompanyID varchar, ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar,
-  ExchangeFee_BillNarration varchar, ExchangeFee_MainAccount varchar, ExchangeFee_SubAccount varchar, ExchangeFee_ProductType int,
-  ExchangeFee_ProductID int, ExchangeFee_ExchangeID int, ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric,
-  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int, ExchangeFee_MinPerUnit numeric,
-  ExchangeFee_MaxPerUnit numeric, ExchangeFee_MinPerTrade numeric, ExchangeFee_MaxPerTrade numeric, ExchangeFee_ChargeCurrency int,
-  ExchangeFee_STApplicable int, ExchangeFee_DateFrom datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime, ExchangeFee_ID int)
-RETURNS void LANGUAGE sql AS $$
-  UPDATE Config_ExchangeFee SET ExchangeFee_CompanyID = $1, ExchangeFee_SegmentID = $2, ExchangeFee_GroupCode = $3,
-    ExchangeFee_BillNarration = $4, ExchangeFee_MainAccount = $5, ExchangeFee_SubAccount = $6, ExchangeFee_ProductType = $7,
-    ExchangeFee_ProductID = $8, ExchangeFee_ExchangeID = $9, ExchangeFee_TradeType = $10, ExchangeFee_TranType = $11, ExchangeFee_Rate = $12,
-    ExchangeFee_RateType = $13, ExchangeFee_CalculateOn = $14, ExchangeFee_Decimals = $15, ExchangeFee_RoundOff = $16, ExchangeFee_MinPerUnit = $17,
-    ExchangeFee_MaxPerUnit = $18, ExchangeFee_MinPerTrade = $19, ExchangeFee_MaxPerTrade = $20, ExchangeFee_ChargeCurrency = $21,
-    ExchangeFee_STApplicable = $22, ExchangeFee_DateFrom = $23, ExchangeFee_ModifyUser = $24, ExchangeFee_ModifyDate = $25
-  WHERE ExchangeFee_ID = $26;
-$$;
-
--- Brokerage detail (BrokerageDetail.aspx): Save of a new detail. RT 0: the same combination exists; 1: its instrument type
--- overlaps one of the same combination ("All" against a single type); 2: saved, dID is the new detail. No market segment is 0, as in SQL Server.
-CREATE FUNCTION BrokerageDetailInsert(BrokerageDetail_MainID int, BrokerageDetail_MktSegment varchar, BrokerageDetail_BrkgFor varchar,
-  BrokerageDetail_InstrType varchar, BrokerageDetail_BrkgType varchar, BrokerageDetail_TranType varchar, BrokerageDetail_CalculateOn varchar,
-  BrokerageDetail_MinPer varchar, BrokerageDetail_MaxPer varchar, BrokerageDetail_FlatPer varchar, BrokerageDetail_Rate numeric,
-  BrokerageDetail_MinAmount numeric, BrokerageDetail_MaxAmount numeric, BrokerageDetail_ActAmount numeric, BrokerageDetail_FlatRate numeric,
-  BrokerageDetail_ProductID varchar, BrokerageDetail_SlabCode varchar, BrokerageDetail_CreateUser varchar,
-  BrokerageDetail_CreateDateTime varchar, BrokerageDetail_ModifyUser varchar, BrokerageDetail_FinMinPerLot varchar,
-  OUT RT int, OUT dID bigint)
-LANGUAGE plpgsql AS $$
-DECLARE
-  mkt int := COALESCE(NULLIF(BrokerageDetail_MktSegment, ''), '0')::int; inst int := NULLIF(BrokerageDetail_InstrType, '')::int;
-  same Config_BrokerageDetail;
-BEGIN
-  SELECT * INTO same FROM Config_BrokerageDetail d WHERE d.BrokerageDetail_MainID = $1 AND d.BrokerageDetail_MktSegment IS NOT DISTINCT FROM mkt
-     AND d.BrokerageDetail_BrkgFor IS NOT DISTINCT FROM NULLIF($3, '')::int AND d.BrokerageDetail_ProductID = trim($16)
-     AND d.BrokerageDetail_BrkgType IS NOT DISTINCT FROM NULLIF($5, '')::int AND d.BrokerageDetail_TranType IS NOT DISTINCT FROM NULLIF($6, '')::int
-     AND (d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst OR d.BrokerageDetail_InstrType = 1 OR inst = 1)
-   ORDER BY d.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst DESC LIMIT 1;
-  IF FOUND THEN
-    RT := CASE WHEN same.BrokerageDetail_InstrType IS NOT DISTINCT FROM inst THEN 0 ELSE 1 END;
-    RETURN;
-  END IF;
-  INSERT INTO Config_BrokerageDetail (BrokerageDetail_MainID, BrokerageDetail_MktSegment, BrokerageDetail_BrkgFor, BrokerageDetail_InstrType,
-    BrokerageDetail_ProductID, BrokerageDetail_BrkgType, BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_FlatRate,
-    BrokerageDetail_FlatPer, BrokerageDetail_Rate, BrokerageDetail_MinAmount, BrokerageDetail_MinPer, BrokerageDetail_MaxAmount,
-    BrokerageDetail_ActAmount, BrokerageDetail_MaxPer, BrokerageDetail_SlabCode, BrokerageDetail_CreateUser, BrokerageDetail_CreateDateTime,
-    BrokerageDetail_ModifyUser, BrokerageDetail_FinMinPerLot)
-  VALUES ($1, mkt, NULLIF($3, '')::int, inst, trim($16), NULLIF($5, '')::int, NULLIF($6, '')::int, NULLIF($7, '')::int, $15,
-    NULLIF($10, '')::int, $11, $12, NULLIF($8, '')::int, $13, $14, NULLIF($9, '')::int, trim($17), NULLIF($18, '')::int,
-    NULLIF($19, '')::datetime, NULLIF($20, '')::int, NULLIF($21, '')::numeric)
-  RETURNING BrokerageDetail_ID INTO dID;
-  RT := 2;
-END $$;

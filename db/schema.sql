@@ -26,22 +26,103 @@ CREATE TABLE tbl_trans_access (
   acc_menuId int
 );
 
+-- Tables that several pages read
+CREATE TABLE tbl_master_contact (
+  cnt_internalId varchar(10), cnt_firstName varchar(100), cnt_middleName varchar(100), cnt_lastName varchar(100),
+  cnt_UCC varchar(20), cnt_shortName varchar(50), cnt_branchid int
+);
+CREATE TABLE tbl_master_branch (branch_id int, branch_description varchar(100));
+CREATE TABLE tbl_master_company (cmp_internalId varchar(10), cmp_Name varchar(100));
+CREATE TABLE tbl_master_segment (seg_id int, seg_name varchar(50));
+CREATE TABLE Master_ChargeGroup (ChargeGroup_Code varchar(20), ChargeGroup_Name varchar(100), ChargeGroup_Type int);
+CREATE TABLE Master_Exchange (Exchange_ID int, Exchange_Name varchar(100), Exchange_ShortName varchar(20), Exchange_IsCommodity char(1));
+CREATE TABLE Master_Products (Products_ID int, Products_Name varchar(100), Products_ShortName varchar(50), Products_ProductTypeID int);
+CREATE TABLE Master_Equity (
+  Equity_SeriesID int, Equity_ProductID int, Equity_ExchSegmentID int, Equity_TickerSymbol varchar(50), Equity_TickerCode varchar(20),
+  Equity_Series varchar(20), Equity_FOIdentifier varchar(20), Equity_StrikePrice numeric(18,4), Equity_EffectUntil datetime
+);
+
 -- IFS trading entities (management_IFS_TradingEntities.aspx)
 CREATE TABLE Master_IFSTradingEntity (
   IFSENTITY_ID int PRIMARY KEY,
   IFSENTITY_NAME varchar(100)
 );
 
+-- STT register (frm_sttregister_iframe.aspx)
+CREATE TABLE master_settlements (
+  Settlements_ExchangeSegmentID int,
+  Settlements_Number varchar(7),
+  Settlements_TypeSuffix varchar(1),
+  Settlements_StartDateTime datetime
+);
+CREATE TABLE Trans_SttaxSummary (
+  SttaxSummary_ID int PRIMARY KEY,
+  SttaxSummary_CompanyID varchar(10),
+  SttaxSummary_SegmentID int,
+  SttaxSummary_BranchID int,
+  SttaxSummary_FinYear varchar(9),
+  SttaxSummary_STTDate datetime,
+  SttaxSummary_Type varchar(4),
+  SttaxSummary_CustomerID varchar(10),
+  SttaxSummary_CustomerUcc varchar(20),
+  SttaxSummary_SettlementNumber varchar(7),
+  SttaxSummary_SettlementType varchar(1),
+  SttaxSummary_CntrNo varchar(20),
+  SttaxSummary_TotalSTT numeric(18,4),
+  SttaxSummary_RoundOffAmount numeric(18,4),
+  SttaxSummary_NetSTT numeric(18,4)
+);
+CREATE TABLE Trans_Sttax (
+  Sttax_CompanyID varchar(10),
+  Sttax_SegmentID int,
+  Sttax_BranchID int,
+  Sttax_FinYear varchar(9),
+  Sttax_STTDate datetime,
+  Sttax_Type varchar(4),
+  Sttax_CustomerID varchar(10),
+  Sttax_SettlementNumber varchar(7),
+  Sttax_SettlementType varchar(1),
+  Sttax_SecuritySymbol varchar(20),
+  Sttax_SecuritySeries varchar(2),
+  Sttax_SecurityCode varchar(20),
+  Sttax_DeliveryBuyQuantity numeric(18,6),
+  Sttax_DeliveryBuyValue numeric(18,4),
+  Sttax_AverageRate numeric(18,4),
+  Sttax_DeliveryBuyStt numeric(18,4),
+  Sttax_DeliverySaleQuantity numeric(18,6),
+  Sttax_DeliverySaleValue numeric(18,4),
+  Sttax_DeliverySaleStt numeric(18,4),
+  Sttax_DifferenceSaleQuantity numeric(18,6),
+  Sttax_DifferenceSaleValue numeric(18,4),
+  Sttax_DifferenceStt numeric(18,4),
+  Sttax_TotalStt numeric(18,4)
+);
+
+-- Exchange fees (ExchangeTax.aspx)
+CREATE TABLE Config_ExchangeFee (
+  ExchangeFee_ID serial PRIMARY KEY,
+  ExchangeFee_CompanyID varchar(10), ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar(20),
+  ExchangeFee_BillNarration varchar(200), ExchangeFee_MainAccount varchar(20), ExchangeFee_SubAccount varchar(20),
+  ExchangeFee_ProductType int, ExchangeFee_ProductID int, ExchangeFee_ExchangeID int,
+  ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric(18,4),
+  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int,
+  ExchangeFee_MinPerUnit numeric(18,4), ExchangeFee_MaxPerUnit numeric(18,4),
+  ExchangeFee_MinPerTrade numeric(18,4), ExchangeFee_MaxPerTrade numeric(18,4),
+  ExchangeFee_ChargeCurrency int, ExchangeFee_STApplicable int,
+  ExchangeFee_DateFrom datetime, ExchangeFee_DateTo datetime,
+  ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime
+);
+CREATE TABLE Config_ServTax (
+  ExchangeFee_ID int, ServTax_CompanyID varchar(10), ServTax_ExchangeSegmentID int, ServTax_DateFrom datetime,
+  ServTax_Rate numeric(18,4), ServTax_EduCess numeric(18,4), ServTax_HgrEduCess numeric(18,4), ServTax_ChargeTo varchar(10),
+  ServTax_GnAcCodeRealised varchar(20), ServTax_SbAcCodeRealised varchar(20), ServTax_GnAcCodeUnRealised varchar(20),
+  ServTax_SbAcCodeUnRealised varchar(20), ServTax_ChargeGroupID varchar(20), ServTax_SBC numeric(18,4), ServTax_KKC numeric(18,4)
+);
+CREATE TABLE Master_Currency (Currency_ID int, Currency_Name varchar(50), Currency_AlphaCode varchar(3));
+CREATE TABLE Master_MainAccount (MainAccount_AccountCode varchar(20), MainAccount_Name varchar(100));
+CREATE TABLE Master_SubAccount (SubAccount_Code varchar(20), SubAccount_Name varchar(100));
+
 -- Insurance business (frm_TransInsuranceWithIframe.aspx)
--- RTRIM(trn_Branch) IN (<branch hierarchy>): SQL Server compares text with a number as numbers.
-CREATE OR REPLACE FUNCTION tsql_text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::int = $2';
-CREATE OPERATOR = (LEFTARG = text, RIGHTARG = int, FUNCTION = tsql_text_eq_int);
-CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
-ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100),
-  ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100), ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100),
-  ADD COLUMN IF NOT EXISTS cnt_ucc varchar(20), ADD COLUMN IF NOT EXISTS cnt_shortName varchar(50),
-  ADD COLUMN IF NOT EXISTS cnt_branchid int;
-CREATE TABLE IF NOT EXISTS tbl_master_branch (branch_id int, branch_description varchar(100));
 CREATE TABLE tbl_master_products (prds_internalId varchar(10), prds_description varchar(100));
 CREATE TABLE tbl_master_insurerName (insu_internalId varchar(10), insu_nameOfCompany varchar(100));
 CREATE TABLE tbl_master_contactFamilyRelationship (femrel_id int, femrel_memberName varchar(100));
@@ -119,68 +200,6 @@ CREATE TABLE tbl_trans_InsDetail (
   CreateUser int
 );
 
--- F&O portfolio performance (PortfolioPerformanceFO.aspx): clients, branches and groups, series, F&O trades and closing prices
-CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
-ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100), ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100),
-  ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100), ADD COLUMN IF NOT EXISTS cnt_UCC varchar(20), ADD COLUMN IF NOT EXISTS cnt_branchid int;
-CREATE TABLE IF NOT EXISTS tbl_master_branch (branch_id int, branch_description varchar(100));
-CREATE TABLE IF NOT EXISTS tbl_master_contactdpdetails (dpd_cntID varchar(10));
-ALTER TABLE tbl_master_contactdpdetails ADD COLUMN IF NOT EXISTS dpd_POA int;
-CREATE TABLE IF NOT EXISTS tbl_master_groupmaster (gpm_id int);
-ALTER TABLE tbl_master_groupmaster ADD COLUMN IF NOT EXISTS gpm_Description varchar(100), ADD COLUMN IF NOT EXISTS gpm_Type varchar(50);
-CREATE TABLE IF NOT EXISTS tbl_trans_group (grp_contactId varchar(10));
-ALTER TABLE tbl_trans_group ADD COLUMN IF NOT EXISTS grp_groupMaster int;
-CREATE TABLE IF NOT EXISTS master_equity (Equity_SeriesID int);
-ALTER TABLE master_equity ADD COLUMN IF NOT EXISTS Equity_ProductID int, ADD COLUMN IF NOT EXISTS Equity_TickerSymbol varchar(50),
-  ADD COLUMN IF NOT EXISTS Equity_Series varchar(20), ADD COLUMN IF NOT EXISTS Equity_StrikePrice numeric(18,4),
-  ADD COLUMN IF NOT EXISTS Equity_EffectUntil datetime;
--- a trade's quantity is signed: bought > 0, sold < 0
-CREATE TABLE Trans_FOTrades (
-  FOTrade_CompanyID varchar(10),
-  FOTrade_SegmentID int,
-  FOTrade_CustomerID varchar(10),
-  FOTrade_SeriesID int,
-  FOTrade_Date datetime,
-  FOTrade_Quantity int,
-  FOTrade_Price numeric(18,4)
-);
--- a series' closing price and its asset's on a day
-CREATE TABLE Trans_FOClosingRates (
-  FOClose_SeriesID int,
-  FOClose_Date datetime,
-  FOClose_Price numeric(18,4),
-  FOClose_AssetPrice numeric(18,4)
-);
-
--- Exchange fees (ExchangeTax.aspx)
-CREATE TABLE Config_ExchangeFee (
-  ExchangeFee_ID serial PRIMARY KEY,
-  ExchangeFee_CompanyID varchar(10), ExchangeFee_SegmentID int, ExchangeFee_GroupCode varchar(20),
-  ExchangeFee_BillNarration varchar(200), ExchangeFee_MainAccount varchar(20), ExchangeFee_SubAccount varchar(20),
-  ExchangeFee_ProductType int, ExchangeFee_ProductID int, ExchangeFee_ExchangeID int,
-  ExchangeFee_TradeType int, ExchangeFee_TranType int, ExchangeFee_Rate numeric(18,4),
-  ExchangeFee_RateType int, ExchangeFee_CalculateOn int, ExchangeFee_Decimals int, ExchangeFee_RoundOff int,
-  ExchangeFee_MinPerUnit numeric(18,4), ExchangeFee_MaxPerUnit numeric(18,4),
-  ExchangeFee_MinPerTrade numeric(18,4), ExchangeFee_MaxPerTrade numeric(18,4),
-  ExchangeFee_ChargeCurrency int, ExchangeFee_STApplicable int,
-  ExchangeFee_DateFrom datetime, ExchangeFee_DateTo datetime,
-  ExchangeFee_CreateUser int, ExchangeFee_CreateTime datetime, ExchangeFee_ModifyUser int, ExchangeFee_ModifyDate datetime
-);
-CREATE TABLE Config_ServTax (
-  ExchangeFee_ID int, ServTax_CompanyID varchar(10), ServTax_ExchangeSegmentID int, ServTax_DateFrom datetime,
-  ServTax_Rate numeric(18,4), ServTax_EduCess numeric(18,4), ServTax_HgrEduCess numeric(18,4), ServTax_ChargeTo varchar(10),
-  ServTax_GnAcCodeRealised varchar(20), ServTax_SbAcCodeRealised varchar(20), ServTax_GnAcCodeUnRealised varchar(20),
-  ServTax_SbAcCodeUnRealised varchar(20), ServTax_ChargeGroupID varchar(20), ServTax_SBC numeric(18,4), ServTax_KKC numeric(18,4)
-);
-CREATE TABLE IF NOT EXISTS tbl_master_segment (seg_id int, seg_name varchar(50));
-CREATE TABLE IF NOT EXISTS tbl_master_company (cmp_internalId varchar(10), cmp_Name varchar(100));
-CREATE TABLE IF NOT EXISTS Master_ChargeGroup (ChargeGroup_Code varchar(20), ChargeGroup_Name varchar(100), ChargeGroup_Type int);
-CREATE TABLE IF NOT EXISTS Master_Exchange (Exchange_ID int, Exchange_Name varchar(100), Exchange_ShortName varchar(20));
-CREATE TABLE IF NOT EXISTS Master_Currency (Currency_ID int, Currency_Name varchar(50), Currency_AlphaCode varchar(3));
-CREATE TABLE IF NOT EXISTS Master_MainAccount (MainAccount_AccountCode varchar(20), MainAccount_Name varchar(100));
-CREATE TABLE IF NOT EXISTS Master_SubAccount (SubAccount_Code varchar(20), SubAccount_Name varchar(100));
-CREATE TABLE IF NOT EXISTS Master_Products (Products_ID int, Products_Name varchar(100), Products_ShortName varchar(50));
-
 -- Brokerage detail (BrokerageDetail.aspx)
 CREATE TABLE Config_BrokerageMain (
   BrokerageMain_ID int PRIMARY KEY, BrokerageMain_CustomerID varchar(20), BrokerageMain_Type varchar(10), BrokerageMain_SegmentID int,
@@ -199,72 +218,32 @@ CREATE TABLE Config_BrokerageDetail (
 CREATE TABLE Config_BrokerageDetail_Log (LIKE Config_BrokerageDetail);
 ALTER TABLE Config_BrokerageDetail_Log ADD COLUMN BrokerageDetail_status char(1);
 CREATE TABLE Master_BrokerageSlab (BrokerageSlab_Code varchar(20));
-CREATE TABLE IF NOT EXISTS tbl_master_companyExchange (exch_internalId int);
-ALTER TABLE tbl_master_companyExchange ADD COLUMN IF NOT EXISTS exch_exchId varchar(10), ADD COLUMN IF NOT EXISTS exch_segmentId varchar(10);
-CREATE TABLE IF NOT EXISTS tbl_master_exchange (exh_cntId varchar(10));
-ALTER TABLE tbl_master_exchange ADD COLUMN IF NOT EXISTS exh_shortName varchar(20);
-ALTER TABLE Master_Exchange ADD COLUMN IF NOT EXISTS Exchange_IsCommodity char(1);
-CREATE TABLE IF NOT EXISTS Master_Equity (Equity_SeriesID int);
-ALTER TABLE Master_Equity ADD COLUMN IF NOT EXISTS Equity_ExchSegmentID int, ADD COLUMN IF NOT EXISTS Equity_TickerSymbol varchar(50),
-  ADD COLUMN IF NOT EXISTS Equity_TickerCode varchar(20), ADD COLUMN IF NOT EXISTS Equity_Series varchar(20),
-  ADD COLUMN IF NOT EXISTS Equity_FOIdentifier varchar(20), ADD COLUMN IF NOT EXISTS Equity_StrikePrice numeric(18,4),
-  ADD COLUMN IF NOT EXISTS Equity_EffectUntil datetime;
+CREATE TABLE tbl_master_companyExchange (exch_internalId int, exch_exchId varchar(10), exch_segmentId varchar(10));
+CREATE TABLE tbl_master_exchange (exh_cntId varchar(10), exh_shortName varchar(20));
 CREATE TABLE master_commodity (
   Commodity_ProductSeriesID int, Commodity_ExchangeSegmentID int, Commodity_ExchangeID int, Commodity_TickerSymbol varchar(50),
   Commodity_Identifier varchar(20), Commodity_TickerSeries varchar(20), Commodity_StrikePrice numeric(18,4), Commodity_EffectiveDate datetime
 );
-ALTER TABLE Master_Products ADD COLUMN IF NOT EXISTS Products_ProductTypeID int;
 CREATE TABLE Master_ProductTypes (ProductType_ID int, ProductType_Name varchar(50));
 
--- STT register (frm_sttregister_iframe.aspx)
-CREATE TABLE IF NOT EXISTS tbl_master_contact (cnt_internalId varchar(10));
-ALTER TABLE tbl_master_contact ADD COLUMN IF NOT EXISTS cnt_firstName varchar(100),
-  ADD COLUMN IF NOT EXISTS cnt_middleName varchar(100), ADD COLUMN IF NOT EXISTS cnt_lastName varchar(100);
-CREATE TABLE master_settlements (
-  Settlements_ExchangeSegmentID int,
-  Settlements_Number varchar(7),
-  Settlements_TypeSuffix varchar(1),
-  Settlements_StartDateTime datetime
+-- F&O portfolio performance (PortfolioPerformanceFO.aspx): groups, DP details, F&O trades and closing prices
+CREATE TABLE tbl_master_contactdpdetails (dpd_cntID varchar(10), dpd_POA int);
+CREATE TABLE tbl_master_groupmaster (gpm_id int, gpm_Description varchar(100), gpm_Type varchar(50));
+CREATE TABLE tbl_trans_group (grp_contactId varchar(10), grp_groupMaster int);
+-- a trade's quantity is signed: bought > 0, sold < 0
+CREATE TABLE Trans_FOTrades (
+  FOTrade_CompanyID varchar(10),
+  FOTrade_SegmentID int,
+  FOTrade_CustomerID varchar(10),
+  FOTrade_SeriesID int,
+  FOTrade_Date datetime,
+  FOTrade_Quantity int,
+  FOTrade_Price numeric(18,4)
 );
-CREATE TABLE Trans_SttaxSummary (
-  SttaxSummary_ID int PRIMARY KEY,
-  SttaxSummary_CompanyID varchar(10),
-  SttaxSummary_SegmentID int,
-  SttaxSummary_BranchID int,
-  SttaxSummary_FinYear varchar(9),
-  SttaxSummary_STTDate datetime,
-  SttaxSummary_Type varchar(4),
-  SttaxSummary_CustomerID varchar(10),
-  SttaxSummary_CustomerUcc varchar(20),
-  SttaxSummary_SettlementNumber varchar(7),
-  SttaxSummary_SettlementType varchar(1),
-  SttaxSummary_CntrNo varchar(20),
-  SttaxSummary_TotalSTT numeric(18,4),
-  SttaxSummary_RoundOffAmount numeric(18,4),
-  SttaxSummary_NetSTT numeric(18,4)
-);
-CREATE TABLE Trans_Sttax (
-  Sttax_CompanyID varchar(10),
-  Sttax_SegmentID int,
-  Sttax_BranchID int,
-  Sttax_FinYear varchar(9),
-  Sttax_STTDate datetime,
-  Sttax_Type varchar(4),
-  Sttax_CustomerID varchar(10),
-  Sttax_SettlementNumber varchar(7),
-  Sttax_SettlementType varchar(1),
-  Sttax_SecuritySymbol varchar(20),
-  Sttax_SecuritySeries varchar(2),
-  Sttax_SecurityCode varchar(20),
-  Sttax_DeliveryBuyQuantity numeric(18,6),
-  Sttax_DeliveryBuyValue numeric(18,4),
-  Sttax_AverageRate numeric(18,4),
-  Sttax_DeliveryBuyStt numeric(18,4),
-  Sttax_DeliverySaleQuantity numeric(18,6),
-  Sttax_DeliverySaleValue numeric(18,4),
-  Sttax_DeliverySaleStt numeric(18,4),
-  Sttax_DifferenceSaleQuantity numeric(18,6),
-  Sttax_DifferenceSaleValue numeric(18,4),
-  Sttax_DifferenceStt numeric(18,4),
-  Sttax_TotalStt numeric(18,4)
+-- a series' closing price and its asset's on a day
+CREATE TABLE Trans_FOClosingRates (
+  FOClose_SeriesID int,
+  FOClose_Date datetime,
+  FOClose_Price numeric(18,4),
+  FOClose_AssetPrice numeric(18,4)
 );

@@ -11,15 +11,13 @@ INSERT INTO tbl_master_menu VALUES
   (6, 'F&O Portfolio Performance', '/temp/source/reports/PortfolioPerformanceFO.aspx');
 INSERT INTO tbl_trans_access SELECT 1, mnu_id FROM tbl_master_menu;
 
+-- STT register (frm_sttregister_iframe.aspx): the session's last settlement 2026234N
+INSERT INTO master_settlements VALUES (1, '2026234', 'N', '2026-12-09');
+
 -- Exchange fees (ExchangeTax.aspx): the session's company and segment
-INSERT INTO tbl_master_company (cmp_internalId, cmp_Name)
-  SELECT 'COR0000001', 'Demo Securities Ltd' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_company WHERE cmp_internalId = 'COR0000001');
-INSERT INTO tbl_master_segment (seg_id, seg_name)
-  SELECT 1, 'NSE-CM' WHERE NOT EXISTS (SELECT 1 FROM tbl_master_segment WHERE seg_id = 1);
+INSERT INTO tbl_master_company (cmp_internalId, cmp_Name) VALUES ('COR0000001', 'Demo Securities Ltd');
+INSERT INTO tbl_master_segment (seg_id, seg_name) VALUES (1, 'NSE-CM');
 
 -- Brokerage detail (BrokerageDetail.aspx): the brokerage that Login.aspx links to (?id=ADD/500/NSE-CM) and its customer
 INSERT INTO Config_BrokerageMain VALUES (500, 'CL0000500', 'C', 500, 2, 2, 2);
 INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_ucc) VALUES ('CL0000500', 'Demo', '', 'Client', 'UCC500');
-
--- STT register (frm_sttregister_iframe.aspx): the session's last settlement 2026234N
-INSERT INTO master_settlements VALUES (1, '2026234', 'N', '2026-12-09');

@@ -30,6 +30,10 @@ CREATE FUNCTION public.month(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'S
 CREATE FUNCTION public.year(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(year FROM $1)::int';
 CREATE FUNCTION public.day(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(day FROM $1)::int';
 
+-- text = int compares as numbers, as SQL Server converts the text (e.g. RTRIM(trn_Branch) IN (1,2))
+CREATE FUNCTION public.tsql_text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::int = $2';
+CREATE OPERATOR public.= (LEFTARG = text, RIGHTARG = int, FUNCTION = public.tsql_text_eq_int);
+
 -- LEN: length without trailing spaces
 CREATE FUNCTION public.len(text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT length(rtrim($1))';
 
