@@ -20,7 +20,8 @@
         function textValidation() { return true; }
         function ALERT(text) { alert('This fee already exists from this date.'); }
         function winclose() { if (window.opener) window.close(); else alert('Saved.'); }
-        function ReceiveServerData(result, context) { }
+        function ChooseScrip() { CallServer('Scrips~' + document.getElementById('TxtProduct_hidden').value + ';' + document.getElementById('TxtProduct').value, ''); }
+        function ReceiveServerData(result, context) { document.getElementById('chosen').innerHTML = result.split('~')[1]; }
     </script>
 </head>
 <body>
@@ -42,7 +43,8 @@
                 <asp:ListItem Text="Equity" Value="1" /><asp:ListItem Text="Derivatives" Value="2" /></asp:DropDownList></td></tr>
             <tr><td>Scrips</td><td><asp:RadioButton ID="radScripAll" runat="server" GroupName="scrip" Text="All" Checked="true" onclick="Scrip('a')" />
                 <asp:RadioButton ID="radScripSelected" runat="server" GroupName="scrip" Text="Selected" onclick="Scrip('b')" /></td></tr>
-            <tr id="rowProduct"><td>Product</td><td><asp:TextBox ID="TxtProduct" runat="server" /> id <asp:TextBox ID="TxtProduct_hidden" runat="server" /></td></tr>
+            <tr id="rowProduct"><td>Product</td><td><asp:TextBox ID="TxtProduct" runat="server" /> id <asp:TextBox ID="TxtProduct_hidden" runat="server" />
+                <input type="button" value="Choose" onclick="ChooseScrip()" /> <span id="chosen"></span></td></tr>
             <tr><td>Exchange</td><td><asp:TextBox ID="TxtExchange" runat="server" /> id <asp:TextBox ID="TxtExchange_hidden" runat="server" /></td></tr>
             <tr><td>Trade type</td><td><asp:DropDownList ID="DdlTradeType" runat="server">
                 <asp:ListItem Text="All" Value="0" /><asp:ListItem Text="Delivery" Value="1" /><asp:ListItem Text="Square-Off" Value="2" /></asp:DropDownList></td></tr>
