@@ -47,6 +47,12 @@ public class Browser
         return Read(client.PostAsync(target, new FormUrlEncodedContent(form)).Result);
     }
 
+    // The page's own client callback, as WebForm_DoCallback sends it: the form's fields with __CALLBACKID and __CALLBACKPARAM.
+    public string Callback(string argument)
+    {
+        return PostBack(null, null, new Dictionary<string, string> { ["__CALLBACKID"] = "__Page", ["__CALLBACKPARAM"] = argument });
+    }
+
     // The values a browser would post: inputs (checked boxes only), selected options and text areas.
     public static Dictionary<string, string> Fields(string html)
     {

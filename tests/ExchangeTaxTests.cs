@@ -22,18 +22,11 @@ public class ExchangeTaxTests
         return browser;
     }
 
-    static string Selected(string html, string select)
-    {
-        string options = Regex.Match(html, "<select[^>]*id=\"" + select + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
-        string option = Regex.Match(options, "<option[^>]*selected[^>]*>").Value;
-        return Regex.Match(option, "value=\"([^\"]*)\"").Groups[1].Value;
-    }
-
     [Fact]
     public void NewFeeIsSavedForTheSessionsCompanyAndSegmentAndTheSameFeeFromTheSameDateIsRefused()
     {
         Browser browser = NewFee(out Dictionary<string, string> fields);
-        Assert.Equal("COR0000001 1", Selected(browser.Html, "ddlcmpname") + " " + Selected(browser.Html, "ddlsegment"));
+        Assert.Equal("COR0000001 1", Browser.Fields(browser.Html)["ddlcmpname"] + " " + Browser.Fields(browser.Html)["ddlsegment"]);
         Assert.Equal(2, Regex.Matches(browser.Html, "<select id=\"(ddlcmpname|ddlsegment)\" disabled=\"disabled\"").Count);
         fields["ddlRateType"] = "2";
         fields["ddlcalculatedOn1"] = "3";
@@ -52,7 +45,7 @@ public class ExchangeTaxTests
         browser.Open(Page + "?id=ADD");
         Assert.Matches("<input[^>]*name=\"txtGroup\"[^>]*disabled", browser.Html);
         Assert.Contains("<span id=\"lbl6\" class=\"aspNetDisabled\">", browser.Html);
-        Assert.Equal("3", Selected(browser.Html, "ddlsegment"));
+        Assert.Equal("3", Browser.Fields(browser.Html)["ddlsegment"]);
     }
 
     [Fact]
@@ -63,8 +56,8 @@ public class ExchangeTaxTests
         foreach (string shown in new[] { "Fee Group[G400]", "Exchange Fees Payable[A400]", "Fee Test Exchange Fees[S400]", "Fee Test Scrip[FTS]",
                                          "Fee Test Exchange[FTX]", "Indian Rupee[INR]", "Scrip('b');", "OnTaxChangedFromPage('2');", "value=\"01-04-2026\"" })
             Assert.Contains(shown, browser.Html);
-        Assert.Equal("2", Selected(browser.Html, "ddlRateType"));
-        Assert.Equal("4", Selected(browser.Html, "ddlcalculatedOn1"));
+        Assert.Equal("2", Browser.Fields(browser.Html)["ddlRateType"]);
+        Assert.Equal("4", Browser.Fields(browser.Html)["ddlcalculatedOn1"]);
         string narration = "Fee " + Guid.NewGuid().ToString("N").Substring(0, 8);
         browser.PostBack("Button1", null, new Dictionary<string, string> { ["Button1"] = "Save", ["TxtNarration"] = narration });
         Assert.Contains("winclose();", browser.Html);
@@ -80,7 +73,7 @@ public class ExchangeTaxTests
         browser.Open(Page + "?id=401");
         Assert.Contains("OnTaxChangedFromPage('1');", browser.Html);
         Assert.Contains("Scrip('a');", browser.Html);
-        Assert.Equal("2", Selected(browser.Html, "ddlcalculatedOn"));
+        Assert.Equal("2", Browser.Fields(browser.Html)["ddlcalculatedOn"]);
         Dictionary<string, string> form = Browser.Fields(browser.Html);
         Assert.Equal("250.0000", form["TxtMaxTradeAmount"]);
         Assert.Equal("", form["txtGroup"] + form["TxtMainAccount"] + form["TxtProduct_hidden"]);
@@ -117,10 +110,10 @@ public class ExchangeTaxTests
     {
         Browser browser = Browser.SignedIn();
         browser.Open(Page + "?id=ADD");
-        browser.PostBack(null, null, new Dictionary<string, string> { ["__CALLBACKID"] = "__Page", ["__CALLBACKPARAM"] = "Clients~C401;Alpha,C402;Beta" });
+        browser.Callback("Clients~C401;Alpha,C402;Beta");
         Assert.EndsWith("Clients~C401;Alpha,C402;Beta", browser.Html);
         browser.Open(Page + "?id=ADD");
-        browser.PostBack(null, null, new Dictionary<string, string> { ["__CALLBACKID"] = "__Page", ["__CALLBACKPARAM"] = "Scrips~400;FTS" });
+        browser.Callback("Scrips~400;FTS");
         Assert.EndsWith("Scrips~400;FTS", browser.Html);
     }
 }

@@ -19,12 +19,6 @@ public class InsuranceTests
     static string Field(Browser b, string name) { return Browser.Fields(b.Html)[name]; }
     static string CpLast(Browser b) { return Regex.Match(b.Html, "\"cpLast\":\"([^\"]*)\"").Groups[1].Value; }
     // The selected option's value (else the first's), read by the select's id.
-    static string Selected(Browser b, string id)
-    {
-        Match m = Regex.Match(Options(b, id), "<option[^>]*selected[^>]*>");
-        if (!m.Success) m = Regex.Match(Options(b, id), "<option[^>]*>");
-        return Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value;
-    }
     static string Options(Browser b, string id) { return Regex.Match(b.Html, "<select[^>]*id=\"" + id + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value; }
     static List<string> PolicyNos(Browser b) { return Regex.Matches(b.Html, "<td>(\\d{11})</td>").Select(m => m.Groups[1].Value).ToList(); }
 
@@ -83,7 +77,7 @@ public class InsuranceTests
         Assert.Equal("Nominee Rao", Field(b, "txtNominee"));
         Assert.Equal("Ins Life Insurer 301", Field(b, "txtInsurerCompany"));
         Assert.Equal("10-09-2026", Field(b, "TranDate"));
-        Assert.Equal("300", Selected(b, "drpBranch"));
+        Assert.Equal("300", Field(b, "drpBranch"));
         Assert.Contains("Ins Bank Two ! 301-002", Options(b, "cmbSubSequentBank"));
         Assert.Contains("BRK301B", Options(b, "cmbBrokingCode"));
     }
@@ -97,7 +91,7 @@ public class InsuranceTests
             { ["drpPolicyStatus"] = "4", ["IssueDate"] = "01-10-2026", ["txtFreeLookupPeriod"] = "15", ["txtPolicyNo"] = "POL305X" });
         Assert.Equal("EditSave~Y", CpLast(b));
         b.PostBack("ASPxCallbackPanel1", "Edit~09260000305");
-        Assert.Equal("4", Selected(b, "drpPolicyStatus"));
+        Assert.Equal("4", Field(b, "drpPolicyStatus"));
         Assert.Equal("01-10-2026", Field(b, "IssueDate"));
         Assert.Equal("POL305X", Field(b, "txtPolicyNo"));
         // the same status again: only the issue date, once
@@ -133,7 +127,7 @@ public class InsuranceTests
         b.PostBack("cmbBrokingCode", "PR0000301");
         Assert.Contains("BRK301A", Options(b, "cmbBrokingCode"));
         b.PostBack("drpBranch", "CL0000302");
-        Assert.Equal("301", Selected(b, "drpBranch"));
+        Assert.Equal("301", Field(b, "drpBranch"));
         Assert.Contains("Ins Branch B", Options(b, "drpBranch"));
     }
 }

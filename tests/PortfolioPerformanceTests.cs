@@ -29,12 +29,6 @@ public class PortfolioPerformanceTests
         return Regex.Replace(Regex.Replace(html, "<tr[^>]*>", "\n"), "(<[^>]+>)+", "|");
     }
 
-    // WebForm_DoCallback: the page's form fields with __CALLBACKID and __CALLBACKPARAM; answers "0|<result>".
-    static string Callback(Browser browser, string argument)
-    {
-        return browser.PostBack(null, null, new Dictionary<string, string> { ["__CALLBACKID"] = "__Page", ["__CALLBACKPARAM"] = argument });
-    }
-
     static string Day(DateTime date) { return date.ToString("dd-MM-yyyy", CultureInfo.InvariantCulture); }
 
     [Fact]
@@ -53,9 +47,9 @@ public class PortfolioPerformanceTests
         Browser browser = Opened();
         browser.PostBack("btnhide", null, new Dictionary<string, string> { ["btnhide"] = "Group types", ["ddlGroup"] = "1" });
         Assert.Contains("<option value=\"FO Desk\">FO Desk</option>", browser.Html);
-        Assert.Equal("0|Clients~'CL0000601';Anil Kumar,'CL0000603';Chetan Rao", Callback(browser, "Clients~CL0000601;Anil Kumar,CL0000603;Chetan Rao"));
-        Assert.Equal("0|Group~600,601", Callback(browser, "Group~600;North Desk,601;South Desk"));
-        Assert.Equal("0|Expiry~'31 Dec 2026';31 Dec 2026", Callback(browser, "Expiry~31 Dec 2026;31 Dec 2026"));
+        Assert.Equal("0|Clients~'CL0000601';Anil Kumar,'CL0000603';Chetan Rao", browser.Callback("Clients~CL0000601;Anil Kumar,CL0000603;Chetan Rao"));
+        Assert.Equal("0|Group~600,601", browser.Callback("Group~600;North Desk,601;South Desk"));
+        Assert.Equal("0|Expiry~'31 Dec 2026';31 Dec 2026", browser.Callback("Expiry~31 Dec 2026;31 Dec 2026"));
     }
 
     [Fact]
@@ -135,7 +129,7 @@ public class PortfolioPerformanceTests
     {
         Browser browser = Opened();
         Dictionary<string, string> page = Browser.Fields(browser.Html);
-        Callback(browser, "Clients~CL0000603;Chetan Rao");
+        browser.Callback("Clients~CL0000603;Chetan Rao");
         page["client"] = "rdbClientSelected";
         string report = Show(browser, page);
         Assert.Contains("1 of 1 Record.", report);
@@ -143,7 +137,7 @@ public class PortfolioPerformanceTests
 
         browser.Open(Page);
         page = Browser.Fields(browser.Html);
-        Callback(browser, "Product~601;RELIANCE");
+        browser.Callback("Product~601;RELIANCE");
         page["product"] = "rdbunderlyingSelected";
         report = Show(browser, page);
         Assert.Contains("|RELIANCE|", report);
@@ -175,10 +169,10 @@ public class PortfolioPerformanceTests
         Browser browser = Opened();
         Dictionary<string, string> page = Browser.Fields(browser.Html);
         foreach (string box in new[] { "chkinstrutype$0", "chkinstrutype$1", "chkinstrutype$2" }) page.Remove(box);
-        Callback(browser, "Branch~600;FO Branch A");
+        browser.Callback("Branch~600;FO Branch A");
         Assert.Contains("NORECORD(1);", browser.PostBack("btnshow", null, new Dictionary<string, string>(page) { ["btnshow"] = "Show" }));
         page.Remove("chkinstrutype$3");
-        Callback(browser, "Branch~600;FO Branch A");
+        browser.Callback("Branch~600;FO Branch A");
         Assert.Contains("NORECORD(2);", browser.PostBack("btnshow", null, new Dictionary<string, string>(page) { ["btnshow"] = "Show" }));
     }
 }
