@@ -33,24 +33,9 @@ namespace DevExpress.Web.ASPxClasses
         internal readonly Dictionary<string, string> Handlers = new Dictionary<string, string>();
         string Get(string name) { string v; return Handlers.TryGetValue(name, out v) ? v : ""; }
         void Set(string name, string value) { Handlers[name] = value; }
-        public string Init { get { return Get("Init"); } set { Set("Init", value); } }
-        public string BeginCallback { get { return Get("BeginCallback"); } set { Set("BeginCallback", value); } }
         public string EndCallback { get { return Get("EndCallback"); } set { Set("EndCallback", value); } }
-        public string CallbackError { get { return Get("CallbackError"); } set { Set("CallbackError", value); } }
-        public string ValueChanged { get { return Get("ValueChanged"); } set { Set("ValueChanged", value); } }
-        public string TextChanged { get { return Get("TextChanged"); } set { Set("TextChanged", value); } }
         public string SelectedIndexChanged { get { return Get("SelectedIndexChanged"); } set { Set("SelectedIndexChanged", value); } }
-        public string DateChanged { get { return Get("DateChanged"); } set { Set("DateChanged", value); } }
-        public string GotFocus { get { return Get("GotFocus"); } set { Set("GotFocus", value); } }
-        public string LostFocus { get { return Get("LostFocus"); } set { Set("LostFocus", value); } }
-        public string KeyDown { get { return Get("KeyDown"); } set { Set("KeyDown", value); } }
-        public string KeyPress { get { return Get("KeyPress"); } set { Set("KeyPress", value); } }
-        public string KeyUp { get { return Get("KeyUp"); } set { Set("KeyUp", value); } }
         public string Click { get { return Get("Click"); } set { Set("Click", value); } }
-        public string Shown { get { return Get("Shown"); } set { Set("Shown", value); } }
-        public string CloseUp { get { return Get("CloseUp"); } set { Set("CloseUp", value); } }
-        public string ActiveTabChanged { get { return Get("ActiveTabChanged"); } set { Set("ActiveTabChanged", value); } }
-        public string RowClick { get { return Get("RowClick"); } set { Set("RowClick", value); } }
     }
 
     // Every stand-in control: a WebControl that draws plain HTML followed by a script making its client object

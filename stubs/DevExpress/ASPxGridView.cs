@@ -318,7 +318,6 @@ namespace DevExpress.Web.ASPxGridView
             }
             else if (command == "UpdateEdit") UpdateEdit();
             else if (command == "CancelEdit") CancelEdit();
-            else if (command.StartsWith("ApplyFilter:")) FilterExpression = command.Substring(12);
             else rebind = true;
         }
 
@@ -493,10 +492,6 @@ namespace DevExpress.Web.ASPxGridView
         }
 
         protected override string ClientKind { get { return "grid"; } }
-        protected override void AddClientState(Dictionary<string, object> state)
-        {
-            state["keys"] = keys.Select(k => Convert.ToString(k, CultureInfo.InvariantCulture)).ToArray();
-        }
 
         List<GridViewColumn> VisibleColumns()
         {

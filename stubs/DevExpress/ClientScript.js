@@ -79,21 +79,14 @@ var dx = window.dx || (function () {
     Control.prototype = {
         GetMainElement: function () { return $(this.st.id); },
         GetInputElement: function () { return this.GetMainElement(); },
-        PerformCallback: function (arg) { raise(this, 'BeginCallback'); post(this.uniqueID, arg); },
-        GetEnabled: function () { return this.st.enabled; },
-        SetEnabled: function (b) { this.st.enabled = !!b; var el = this.GetInputElement(); if (el) el.disabled = !b; },
-        GetVisible: function () { var el = this.GetMainElement(); return !!el && el.style.display != 'none'; },
+        PerformCallback: function (arg) { post(this.uniqueID, arg); },
         SetVisible: function (b) { var el = this.GetMainElement(); if (el) el.style.display = b ? '' : 'none'; },
-        Focus: function () { var el = this.GetInputElement(); if (el && el.focus) el.focus(); },
         GetText: function () { var el = this.GetInputElement(); return el ? el.value : ''; },
         SetText: function (t) { var el = this.GetInputElement(); if (el) el.value = t == null ? '' : t; },
         GetValue: function () { var t = this.GetText(); return t === '' ? null : t; },
         SetValue: function (v) { this.SetText(v); },
-        // Popups and loading panels.
-        Show: function () { var el = this.GetMainElement(); if (el) el.style.display = 'block'; raise(this, 'Shown'); },
-        Hide: function () { var el = this.GetMainElement(); if (el) el.style.display = 'none'; raise(this, 'CloseUp'); },
-        IsVisible: function () { return this.GetVisible(); },
-        SetHeaderText: function (t) { var el = $(this.st.id + '_H'); if (el) el.innerHTML = t; }
+        // Popups: the close box hides them.
+        Hide: function () { this.SetVisible(false); }
     };
     function extend(proto) { for (var k in proto) Control.prototype[k] = Control.prototype[k] || proto[k]; }
 
@@ -113,26 +106,16 @@ var dx = window.dx || (function () {
         },
         GetSelectedItem: function () { return this.GetItem(this.GetSelectedIndex()); },
         FindItemByValue: function (v) { for (var i = 0; i < this.GetItemCount(); i++) if (this.GetItem(i).value == String(v)) return this.GetItem(i); return null; },
-        FindItemByText: function (t) { for (var i = 0; i < this.GetItemCount(); i++) if (this.GetItem(i).text == t) return this.GetItem(i); return null; },
-        AddItem: function (text, value) { return this.InsertItem(this.GetItemCount(), text, value); },
-        InsertItem: function (i, text, value) {
-            var el = this.GetMainElement(), o = new Option(text, value == null ? text : value);
-            el.add(o, el.options[i] || null);
-            return i;
-        },
-        RemoveItem: function (i) { this.GetMainElement().remove(i); },
-        ClearItems: function () { var el = this.GetMainElement(); el.options.length = 0; el.selectedIndex = -1; }
+        FindItemByText: function (t) { for (var i = 0; i < this.GetItemCount(); i++) if (this.GetItem(i).text == t) return this.GetItem(i); return null; }
     });
     // Page control: tabs with one content each.
     extend({
-        GetActiveTabIndex: function () { return parseInt($(this.st.id + '_T').value, 10); },
         SetActiveTabIndex: function (i) {
             for (var k = 0; k < this.st.tabs; k++) {
                 $(this.st.id + '_C' + k).style.display = k == i ? '' : 'none';
                 $(this.st.id + '_A' + k).style.fontWeight = k == i ? 'bold' : 'normal';
             }
             $(this.st.id + '_T').value = i;
-            raise(this, 'ActiveTabChanged', { tab: { index: i } });
         }
     });
     // Grid: rows are edited, filtered and called back by posting the grid's commands.
@@ -140,14 +123,7 @@ var dx = window.dx || (function () {
         AddNewRow: function () { post(this.uniqueID, 'DXCMD:AddNewRow'); },
         StartEditRow: function (i) { post(this.uniqueID, 'DXCMD:StartEditRow:' + i); },
         UpdateEdit: function () { post(this.uniqueID, 'DXCMD:UpdateEdit'); },
-        CancelEdit: function () { post(this.uniqueID, 'DXCMD:CancelEdit'); },
-        Refresh: function () { post(this.uniqueID, 'DXCMD:Refresh'); },
-        ApplyFilter: function (expr) { post(this.uniqueID, 'DXCMD:ApplyFilter:' + (expr || '')); },
-        ClearFilter: function () { this.ApplyFilter(''); },
-        GetRowKey: function (i) { return this.st.keys && i >= 0 && i < this.st.keys.length ? this.st.keys[i] : null; },
-        GetVisibleRowsOnPage: function () { return this.st.keys ? this.st.keys.length : 0; },
-        ExpandDetailRow: function (i) { var r = $(this.st.id + '_D' + i); if (r) r.style.display = ''; },
-        CollapseDetailRow: function (i) { var r = $(this.st.id + '_D' + i); if (r) r.style.display = 'none'; }
+        CancelEdit: function () { post(this.uniqueID, 'DXCMD:CancelEdit'); }
     });
 
     var kinds = {
@@ -160,36 +136,23 @@ var dx = window.dx || (function () {
             SetValue: function (v) { var it = v == null ? null : this.FindItemByValue(v); this.SetSelectedIndex(it ? it.index : -1); },
             GetText: function () { var it = this.GetSelectedItem(); return it ? it.text : ''; },
             SetText: function (t) { var it = this.FindItemByText(t); this.SetSelectedIndex(it ? it.index : -1); }
-        },
-        button: {
-            GetText: function () { return this.GetMainElement().value; },
-            SetText: function (t) { this.GetMainElement().value = t; },
-            DoClick: function () { this.GetMainElement().click(); }
         }
     };
 
     function wire(s) {
         var el = s.GetMainElement(), kind = s.st.kind;
         if (!el) return;
-        if (kind == 'edit' || kind == 'date' || kind == 'combo') {
-            el.addEventListener('change', function () {
-                var e = raise(s, kind == 'combo' ? 'SelectedIndexChanged' : kind == 'date' ? 'DateChanged' : 'TextChanged', { processOnServer: s.st.autoPostBack });
-                raise(s, 'ValueChanged', e);
-                if (s.st.autoPostBack && e.processOnServer) post('', '');
-            });
-            el.addEventListener('focus', function () { raise(s, 'GotFocus'); });
-            el.addEventListener('blur', function () { raise(s, 'LostFocus'); });
-            ['KeyDown', 'KeyPress', 'KeyUp'].forEach(function (n) {
-                el.addEventListener(n.toLowerCase(), function (ev) { raise(s, n, { htmlEvent: ev }); });
-            });
-        }
-        if (kind == 'combo' && s.st.index < 0) el.selectedIndex = -1;
+        if (kind != 'combo') return;
+        el.addEventListener('change', function () {
+            var e = raise(s, 'SelectedIndexChanged', { processOnServer: s.st.autoPostBack });
+            if (s.st.autoPostBack && e.processOnServer) post('', '');
+        });
+        if (s.st.index < 0) el.selectedIndex = -1;
     }
 
     function start() {
         if (started) return;
         started = true;
-        for (var i = 0; i < all.length; i++) raise(all[i], 'Init');
         for (var i = 0; i < all.length; i++) if (all[i].st.endCallback) raise(all[i], 'EndCallback');
     }
     if (document.readyState == 'loading') document.addEventListener('DOMContentLoaded', start);
@@ -205,7 +168,6 @@ var dx = window.dx || (function () {
             window[st.name] = byId[st.id] = s;
             all.push(s);
             wire(s);
-            if (started) raise(s, 'Init');
             return s;
         },
         // A button's onclick: its client Click may set e.processOnServer = false to stay on the client.
