@@ -182,7 +182,6 @@ namespace DevExpress.Web.ASPxEditors
         public string DataSourceID { get; set; }
         public string TextField { get; set; }
         public string ValueField { get; set; }
-        public string ValueType { get; set; }
         public bool AutoPostBack
         {
             get { return (bool?)ViewState["AutoPostBack"] ?? false; }

@@ -17,7 +17,7 @@ using DevExpress.Web.ASPxEditors;
 
 namespace DevExpress.Data
 {
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+    public enum SummaryItemType { Sum }
 }
 
 namespace DevExpress.Web.ASPxGridView
@@ -25,7 +25,6 @@ namespace DevExpress.Web.ASPxGridView
     public class ASPxGridViewSettings
     {
         public bool ShowFilterRow { get; set; }
-        public bool ShowFooter { get; set; }
     }
 
     public class ASPxGridViewDetailSettings
@@ -40,7 +39,6 @@ namespace DevExpress.Web.ASPxGridView
         // Columns are drawn by VisibleIndex (declaration order when none); a negative one hides the column.
         public int VisibleIndex { get; set; }
         public bool Visible { get; set; }
-        public Unit Width { get; set; }
     }
 
     public class GridViewDataColumn : GridViewColumn
@@ -82,9 +80,6 @@ namespace DevExpress.Web.ASPxGridView
         public ASPxSummaryItem() { SummaryType = SummaryItemType.Sum; }
         public string FieldName { get; set; }
         public SummaryItemType SummaryType { get; set; }
-        // Shown in the footer of this column (FieldName's when empty); DisplayFormat like "{0:N2}" (default "Sum={0}").
-        public string ShowInColumn { get; set; }
-        public string DisplayFormat { get; set; }
     }
 
     public class ASPxSummaryItemCollection : List<ASPxSummaryItem> { }
@@ -361,12 +356,11 @@ namespace DevExpress.Web.ASPxGridView
             object[] s = (object[])savedState;
             base.LoadViewState(s[0]);
             settings.ShowFilterRow = (bool)s[1];
-            settings.ShowFooter = (bool)s[2];
             if (Editing && editForm == null) CreateEditForm(null);
         }
         protected override object SaveViewState()
         {
-            return new object[] { base.SaveViewState(), settings.ShowFilterRow, settings.ShowFooter };
+            return new object[] { base.SaveViewState(), settings.ShowFilterRow };
         }
 
         // Inserts or updates through the grid's data source: NewValues are the edit form's Bind() fields, then for every
@@ -520,7 +514,6 @@ namespace DevExpress.Web.ASPxGridView
             if (detail) { w.RenderBeginTag(HtmlTextWriterTag.Th); w.RenderEndTag(); }
             foreach (GridViewColumn c in cols)
             {
-                if (!c.Width.IsEmpty) w.AddStyleAttribute(HtmlTextWriterStyle.Width, c.Width.ToString());
                 w.RenderBeginTag(HtmlTextWriterTag.Th);
                 GridViewDataColumn dc = c as GridViewDataColumn;
                 w.WriteEncodedText(c.Caption ?? (dc == null ? "" : dc.FieldName) ?? "");
@@ -569,7 +562,7 @@ namespace DevExpress.Web.ASPxGridView
             }
             if (rows.Count == 0) w.Write("<tr class=\"dxgvEmptyDataRow\"><td colspan=\"{0}\">No data to display</td></tr>", span);
 
-            if (settings.ShowFooter || totalSummary.Count > 0)
+            if (totalSummary.Count > 0)
             {
                 w.AddAttribute(HtmlTextWriterAttribute.Class, "dxgvFooter");
                 w.RenderBeginTag(HtmlTextWriterTag.Tr);
@@ -581,7 +574,7 @@ namespace DevExpress.Web.ASPxGridView
                     bool first = true;
                     foreach (ASPxSummaryItem s in totalSummary)
                     {
-                        if (dc == null || !string.Equals(s.ShowInColumn ?? s.FieldName, dc.FieldName, StringComparison.OrdinalIgnoreCase)) continue;
+                        if (dc == null || !string.Equals(s.FieldName, dc.FieldName, StringComparison.OrdinalIgnoreCase)) continue;
                         if (!first) w.Write("<br />");
                         w.WriteEncodedText(SummaryText(s));
                         first = false;
@@ -623,7 +616,6 @@ namespace DevExpress.Web.ASPxGridView
 
         string SummaryText(ASPxSummaryItem s)
         {
-            object value = null;
             List<object> values = rows.Select(r => Field(r, s.FieldName)).Where(v => v != null && !(v is DBNull) && Convert.ToString(v) != "").ToList();
             List<decimal> numbers = new List<decimal>();
             foreach (object v in values)
@@ -632,16 +624,8 @@ namespace DevExpress.Web.ASPxGridView
                 if (v is IConvertible && !(v is string) && !(v is DateTime)) numbers.Add(Convert.ToDecimal(v));
                 else if (decimal.TryParse(Convert.ToString(v), NumberStyles.Any, CultureInfo.InvariantCulture, out d)) numbers.Add(d);
             }
-            switch (s.SummaryType)
-            {
-                case SummaryItemType.Sum: value = numbers.Sum(); break;
-                case SummaryItemType.Count: value = rows.Count; break;
-                case SummaryItemType.Average: value = numbers.Count == 0 ? (object)null : numbers.Average(); break;
-                case SummaryItemType.Min: value = numbers.Count == 0 ? (object)null : numbers.Min(); break;
-                case SummaryItemType.Max: value = numbers.Count == 0 ? (object)null : numbers.Max(); break;
-            }
-            ASPxGridViewSummaryDisplayTextEventArgs e = new ASPxGridViewSummaryDisplayTextEventArgs { Value = value };
-            e.Text = string.Format(CultureInfo.CurrentCulture, string.IsNullOrEmpty(s.DisplayFormat) ? s.SummaryType + "={0}" : s.DisplayFormat, value);
+            ASPxGridViewSummaryDisplayTextEventArgs e = new ASPxGridViewSummaryDisplayTextEventArgs { Value = numbers.Sum() };
+            e.Text = string.Format(CultureInfo.CurrentCulture, "Sum={0}", e.Value);
             if (SummaryDisplayText != null) SummaryDisplayText(this, e);
             return e.Text ?? "";
         }
@@ -650,10 +634,7 @@ namespace DevExpress.Web.ASPxGridView
 
 namespace DevExpress.Web.ASPxGridView.Export
 {
-    public class ASPxGridViewExporter : Control
-    {
-        public string GridViewID { get; set; }
-    }
+    public class ASPxGridViewExporter : Control { }
 }
 
 namespace DevExpress.Web.Data
