@@ -164,24 +164,6 @@ namespace DevExpress.Web.ASPxTabControl
 
 namespace DevExpress.Web
 {
-    // A "Loading…" box shown by the client's Show() and hidden by Hide().
-    public class ASPxLoadingPanel : ASPxWebControl
-    {
-        protected override string ClientKind { get { return "popup"; } }
-        protected override void RenderMarkup(HtmlTextWriter w)
-        {
-            AddAttributesToRender(w);
-            w.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
-            w.AddStyleAttribute("position", "fixed");
-            w.AddStyleAttribute("top", "40%");
-            w.AddStyleAttribute("left", "45%");
-            w.AddStyleAttribute("background", "#fff");
-            w.AddStyleAttribute("border", "1px solid #888");
-            w.AddStyleAttribute("padding", "8px 16px");
-            w.AddStyleAttribute("z-index", "1001");
-            w.RenderBeginTag(HtmlTextWriterTag.Div);
-            w.Write("Loading&hellip;");
-            w.RenderEndTag();
-        }
-    }
+    // The namespace that a page's using names; no view draws this control.
+    public class ASPxLoadingPanel : ASPxWebControl { }
 }
