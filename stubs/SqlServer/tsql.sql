@@ -42,19 +42,12 @@ CREATE FUNCTION public.ltrim(numeric) RETURNS text LANGUAGE sql IMMUTABLE AS 'SE
 CREATE FUNCTION public.rtrim(numeric) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT $1::text';
 
 -- CONVERT(type, expr, style) is rewritten by the stand-in to CAST(tsql_convert(expr, style) AS type)
--- money: style 1 = thousands separators and two decimals (1,234,567.50), 2 = four decimals, else two decimals
+-- money: style 1 = thousands separators and two decimals (1,234,567.50), else two decimals
 CREATE FUNCTION public.tsql_convert(public.money, int) RETURNS text LANGUAGE sql IMMUTABLE AS $$
-  SELECT CASE $2 WHEN 1 THEN to_char($1, 'FM999,999,999,999,999,990.00')
-                 WHEN 2 THEN to_char($1, 'FM999999999999999990.0000')
-                 ELSE to_char($1, 'FM999999999999999990.00') END $$;
+  SELECT to_char($1, CASE $2 WHEN 1 THEN 'FM999,999,999,999,999,990.00' ELSE 'FM999999999999999990.00' END) $$;
 CREATE FUNCTION public.tsql_convert(numeric, int) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT $1::text';
 CREATE FUNCTION public.tsql_convert(text, int) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT $1';
--- dates: 106 = dd mon yyyy (10 Dec 2026), 113 = dd mon yyyy hh:mi:ss:mmm, and a few other common styles
+-- dates: 106 = dd mon yyyy (10 Dec 2026), 113 = dd mon yyyy hh:mi:ss:mmm, else mon dd yyyy hh:miAM
 CREATE FUNCTION public.tsql_convert(timestamp, int) RETURNS text LANGUAGE sql IMMUTABLE AS $$
-  SELECT to_char($1, CASE $2
-    WHEN 1 THEN 'MM/DD/YY' WHEN 101 THEN 'MM/DD/YYYY' WHEN 3 THEN 'DD/MM/YY' WHEN 103 THEN 'DD/MM/YYYY'
-    WHEN 6 THEN 'DD Mon YY' WHEN 106 THEN 'DD Mon YYYY' WHEN 108 THEN 'HH24:MI:SS' WHEN 112 THEN 'YYYYMMDD'
-    WHEN 13 THEN 'DD Mon YYYY HH24:MI:SS:MS' WHEN 113 THEN 'DD Mon YYYY HH24:MI:SS:MS'
-    WHEN 20 THEN 'YYYY-MM-DD HH24:MI:SS' WHEN 120 THEN 'YYYY-MM-DD HH24:MI:SS'
-    WHEN 121 THEN 'YYYY-MM-DD HH24:MI:SS.MS'
+  SELECT to_char($1, CASE $2 WHEN 106 THEN 'DD Mon YYYY' WHEN 113 THEN 'DD Mon YYYY HH24:MI:SS:MS'
     ELSE 'Mon FMDD YYYY FMHH12:MIAM' END) $$;
