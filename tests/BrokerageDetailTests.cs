@@ -2,6 +2,7 @@
 // and the product list's filter from the callbacks.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using Xunit;
 
 public class BrokerageDetailTests
@@ -22,6 +23,13 @@ public class BrokerageDetailTests
         if (validated) fields["hdn_ValidateIndicator"] = "Successful";
         fields["btnSave"] = "Save";
         return browser.PostBack("btnSave", null, fields);
+    }
+
+    // A value read straight from the site's database, for what no page shows (the log).
+    static string Query(string sql)
+    {
+        ProcessStartInfo psql = new ProcessStartInfo("psql", "-X -A -t -h 127.0.0.1 -p 55432 -U postgres -d erp -F | -c \"" + sql + "\"") { RedirectStandardOutput = true };
+        using (Process process = Process.Start(psql)) { string output = process.StandardOutput.ReadToEnd().Trim(); process.WaitForExit(); return output; }
     }
 
     static string NewInstrument() { return "9" + DateTime.Now.Ticks % 100000000; }
@@ -70,6 +78,27 @@ public class BrokerageDetailTests
         Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string> { ["txtrate"] = rate }));
         Assert.Contains("name=\"txtrate\" id=\"txtrate\"", browser.Open(Page + "?id=510"));
         Assert.Contains("value=\"" + rate + "\"", browser.Html);
+    }
+
+    [Fact]
+    public void KeepsTheHigherLegMarketPlusStrikeAndPremiumOfAnFAndODetailWhenItIsSavedAgain()
+    {
+        Browser browser = Open("ADD/501/NSE-FO", "brkfo");
+        string instrument = NewInstrument();
+        Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string>
+        {
+            ["ddltransttype"] = "6", ["ddlcalculateon"] = "2", ["ddlpremium"] = "3", ["txtproductid"] = "NIFTY", ["txtproductid_hidden"] = instrument, ["txtrate"] = "0.5"
+        }));
+        string id = Query("SELECT BrokerageDetail_ID FROM Config_BrokerageDetail WHERE BrokerageDetail_ProductID = '" + instrument + "'");
+        browser = Open(id, "brkfo");
+        string html = browser.Html;
+        Assert.Contains("<option value=\"6\" selected=\"selected\">HigherLeg</option>", html);
+        Assert.Contains("<option value=\"2\" selected=\"selected\">Market+Strike</option>", html);
+        Assert.Contains("<option selected=\"selected\" value=\"3\">Premium</option>", html);
+        Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string> { ["txtrate"] = "0.75" }));
+        string where = " WHERE BrokerageDetail_ID = " + id;
+        Assert.Equal("6|2|3|0.7500", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate FROM Config_BrokerageDetail" + where));
+        Assert.Equal("6|2|3|0.5000|U", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate, BrokerageDetail_status FROM Config_BrokerageDetail_Log" + where));
     }
 
     [Fact]

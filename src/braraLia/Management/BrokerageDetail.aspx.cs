@@ -1021,7 +1021,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             }
             else if (transtype == "6")
             {
-                ddltransttype.Text = " HigherLeg";
+                ddltransttype.Text = "HigherLeg";
             }
             else if (transtype == "7")
             {
@@ -1077,7 +1077,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             }
             else if (calculate == "2")
             {
-                ddlcalculateon.Text = " Market+Strike";
+                ddlcalculateon.Text = "Market+Strike";
             }
             else if (calculate == "3")
             {
@@ -1113,6 +1113,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             if (calculate == "2")
             {
                 ddlmaxper.Text = "Unit";
+                ddlpremium.SelectedValue = maxper;
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "hi", "<script>Page_Load('2');</script>");
             }
             else
