@@ -53,6 +53,19 @@ public class PortfolioPerformanceTests
     }
 
     [Fact]
+    public void ALaterShowOfOneBranchListsOnlyThatBranchsClients()
+    {
+        Browser browser = Opened();
+        Assert.Contains("1 of 2 Record.", Show(browser));
+        Dictionary<string, string> page = Browser.Fields(browser.Html);
+        browser.Callback("Branch~601;FO Branch B");
+        page["branch"] = "rdbranchSelected";
+        string report = Show(browser, page);
+        Assert.Contains("Chetan Rao", report);
+        Assert.DoesNotContain("Anil Kumar", report);
+    }
+
+    [Fact]
     public void ShowDrawsEachSeriesWithAssetClientAndBranchTotals()
     {
         string report = Show(Opened());
@@ -97,6 +110,16 @@ public class PortfolioPerformanceTests
         pdf = browser.PostBack("btnprint", null, new Dictionary<string, string> { ["btnprint"] = "Print", ["CHKLOGOPRINT"] = "on" });
         Assert.Contains("Anil Kumar | FO601 | 600 | NIFTY | FUTIDX", pdf);
         Assert.DoesNotContain("picture: Image", pdf);
+    }
+
+    [Fact]
+    public void PrintWithNoInstrumentTypeSaysSoInsteadOfAnErrorPage()
+    {
+        Browser browser = Opened();
+        Dictionary<string, string> page = Browser.Fields(browser.Html);
+        foreach (string box in new[] { "chkinstrutype$0", "chkinstrutype$1", "chkinstrutype$2", "chkinstrutype$3" }) page.Remove(box);
+        browser.Callback("Branch~600;FO Branch A");
+        Assert.Contains("NORECORD(2);", browser.PostBack("btnprint", null, new Dictionary<string, string>(page) { ["btnprint"] = "Print" }));
     }
 
     [Fact]

@@ -198,6 +198,7 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
     {
         if (rdbClientALL.Checked)
         {
+            Clients = null;
             if (ddlGroup.SelectedItem.Value.ToString() == "1")
             {
                 if (rdddlgrouptypeAll.Checked)
@@ -284,6 +285,7 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
 
         else if (radPOAClient.Checked)
         {
+            Clients = null;
             if (ddlGroup.SelectedItem.Value.ToString() == "1")
             {
                 if (rdddlgrouptypeAll.Checked)
@@ -1495,6 +1497,8 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
         procedure();
 
         ds = (DataSet)ViewState["dataset"];
+        if (ds == null)
+            return;
 
         ReportDocument rptdcmt = new ReportDocument();
         ds.Tables[0].Columns.Add("Image", System.Type.GetType("System.Byte[]"));
