@@ -80,25 +80,26 @@ public class BrokerageDetailTests
         Assert.Contains("value=\"" + rate + "\"", browser.Html);
     }
 
-    [Fact]
-    public void KeepsTheHigherLegMarketPlusStrikeAndPremiumOfAnFAndODetailWhenItIsSavedAgain()
+    // A saved F&O detail opens with what it was saved with, and a change of the rate alone keeps the rest; its max-per is
+    // in the premium list on Market+Strike, else in the max-per list.
+    [Theory]
+    [InlineData("ddltransttype=6|ddlcalculateon=2|ddlpremium=3", "<option value=\"6\" selected=\"selected\">HigherLeg</option>|"
+        + "<option value=\"2\" selected=\"selected\">Market+Strike</option>|<option selected=\"selected\" value=\"3\">Premium</option>", "6|2|3")]
+    [InlineData("ddlcalculateon=1|txtmaxamt=50|ddlmaxper=2", "<option value=\"2\" selected=\"selected\">Lot</option>", "3|1|2")]
+    public void KeepsWhatAnFAndODetailWasSavedWithWhenItsRateAloneIsChanged(string saved, string shown, string kept)
     {
         Browser browser = Open("ADD/501/NSE-FO", "brkfo");
         string instrument = NewInstrument();
-        Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string>
-        {
-            ["ddltransttype"] = "6", ["ddlcalculateon"] = "2", ["ddlpremium"] = "3", ["txtproductid"] = "NIFTY", ["txtproductid_hidden"] = instrument, ["txtrate"] = "0.5"
-        }));
+        var fields = new Dictionary<string, string> { ["txtproductid"] = "NIFTY", ["txtproductid_hidden"] = instrument, ["txtrate"] = "0.5" };
+        foreach (string field in saved.Split('|')) fields[field.Split('=')[0]] = field.Split('=')[1];
+        Assert.Contains("alert('Successfully Saved');", Save(browser, fields));
         string id = Query("SELECT BrokerageDetail_ID FROM Config_BrokerageDetail WHERE BrokerageDetail_ProductID = '" + instrument + "'");
         browser = Open(id, "brkfo");
-        string html = browser.Html;
-        Assert.Contains("<option value=\"6\" selected=\"selected\">HigherLeg</option>", html);
-        Assert.Contains("<option value=\"2\" selected=\"selected\">Market+Strike</option>", html);
-        Assert.Contains("<option selected=\"selected\" value=\"3\">Premium</option>", html);
+        foreach (string text in shown.Split('|')) Assert.Contains(text, browser.Html);
         Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string> { ["txtrate"] = "0.75" }));
         string where = " WHERE BrokerageDetail_ID = " + id;
-        Assert.Equal("6|2|3|0.7500", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate FROM Config_BrokerageDetail" + where));
-        Assert.Equal("6|2|3|0.5000|U", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate, BrokerageDetail_status FROM Config_BrokerageDetail_Log" + where));
+        Assert.Equal(kept + "|0.7500", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate FROM Config_BrokerageDetail" + where));
+        Assert.Equal(kept + "|0.5000|U", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate, BrokerageDetail_status FROM Config_BrokerageDetail_Log" + where));
     }
 
     [Fact]

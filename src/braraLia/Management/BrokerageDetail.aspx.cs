@@ -1118,7 +1118,6 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             }
             else
             {
-                ddlmaxper.Text = "Unit";
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "hi", "<script>Page_Load('1');</script>");
             }
 
