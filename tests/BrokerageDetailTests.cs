@@ -2,7 +2,6 @@
 // and the product list's filter from the callbacks.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Xunit;
 
 public class BrokerageDetailTests
@@ -23,13 +22,6 @@ public class BrokerageDetailTests
         if (validated) fields["hdn_ValidateIndicator"] = "Successful";
         fields["btnSave"] = "Save";
         return browser.PostBack("btnSave", null, fields);
-    }
-
-    // A value read straight from the site's database, for what no page shows (the log).
-    static string Query(string sql)
-    {
-        ProcessStartInfo psql = new ProcessStartInfo("psql", "-X -A -t -h 127.0.0.1 -p 55432 -U postgres -d erp -F | -c \"" + sql + "\"") { RedirectStandardOutput = true };
-        using (Process process = Process.Start(psql)) { string output = process.StandardOutput.ReadToEnd().Trim(); process.WaitForExit(); return output; }
     }
 
     static string NewInstrument() { return "9" + DateTime.Now.Ticks % 100000000; }
@@ -93,13 +85,13 @@ public class BrokerageDetailTests
         var fields = new Dictionary<string, string> { ["txtproductid"] = "NIFTY", ["txtproductid_hidden"] = instrument, ["txtrate"] = "0.5" };
         foreach (string field in saved.Split('|')) fields[field.Split('=')[0]] = field.Split('=')[1];
         Assert.Contains("alert('Successfully Saved');", Save(browser, fields));
-        string id = Query("SELECT BrokerageDetail_ID FROM Config_BrokerageDetail WHERE BrokerageDetail_ProductID = '" + instrument + "'");
+        string id = Browser.Query("SELECT BrokerageDetail_ID FROM Config_BrokerageDetail WHERE BrokerageDetail_ProductID = '" + instrument + "'");
         browser = Open(id, "brkfo");
         foreach (string text in shown.Split('|')) Assert.Contains(text, browser.Html);
         Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string> { ["txtrate"] = "0.75" }));
         string where = " WHERE BrokerageDetail_ID = " + id;
-        Assert.Equal(kept + "|0.7500", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate FROM Config_BrokerageDetail" + where));
-        Assert.Equal(kept + "|0.5000|U", Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate, BrokerageDetail_status FROM Config_BrokerageDetail_Log" + where));
+        Assert.Equal(kept + "|0.7500", Browser.Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate FROM Config_BrokerageDetail" + where));
+        Assert.Equal(kept + "|0.5000|U", Browser.Query("SELECT BrokerageDetail_TranType, BrokerageDetail_CalculateOn, BrokerageDetail_MaxPer, BrokerageDetail_Rate, BrokerageDetail_status FROM Config_BrokerageDetail_Log" + where));
     }
 
     [Fact]

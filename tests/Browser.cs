@@ -1,5 +1,6 @@
 // A browser for the tests: keeps cookies, reads a page's form fields and posts them back as the page would.
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -27,6 +28,13 @@ public class Browser
         browser.PostBack("btnLogin", null, new Dictionary<string, string> { ["txtUser"] = user, ["txtPassword"] = password, ["btnLogin"] = "Sign in" });
         Assert.Contains("Signed in as", browser.Html);
         return browser;
+    }
+
+    // A value read straight from the site's database, for what no page shows.
+    public static string Query(string sql)
+    {
+        ProcessStartInfo psql = new ProcessStartInfo("psql", "-X -A -t -h 127.0.0.1 -p 55432 -U postgres -d erp -F | -c \"" + sql + "\"") { RedirectStandardOutput = true };
+        using (Process process = Process.Start(psql)) { string output = process.StandardOutput.ReadToEnd().Trim(); process.WaitForExit(); return output; }
     }
 
     public string Open(string url)

@@ -55,15 +55,16 @@ public class InsuranceTests
         b.PostBack("ASPxCallbackPanel1", "SaveNew", new Dictionary<string, string>
         {
             ["TranDate"] = "15-09-2026", ["txtApplicant_hidden"] = "CL0000301", ["drpBranch"] = "300", ["txtScheme_hidden"] = "PR0000301",
-            ["txtAppNo"] = "APPN2", ["txtPremAmt"] = "1000", ["txtSumAssured"] = "50000", ["drpTranMode"] = "1", ["txtTerms"] = "2",
-            ["txtChqAmt"] = "2000", ["drpPayMode"] = "0", ["drpAppBank"] = "BK301", ["IssueDate"] = "", ["CreditExpiry"] = "", ["DeliveryDate"] = ""
+            ["txtAppNo"] = "APPN2", ["txtPremAmt"] = "1000.50", ["txtSumAssured"] = "50000", ["drpTranMode"] = "1", ["txtTerms"] = "2",
+            ["txtChqAmt"] = "2000", ["drpPayMode"] = "0", ["drpAppBank"] = "BK301", ["IssueDate"] = "", ["CreditExpiry"] = "", ["DeliveryDate"] = "",
+            ["LapseDate"] = "", ["drpPolicyStatus"] = "6"   // Login, with no login date yet
         });
         Assert.Equal("n", CpLast(b));
         b.PostBack("grdInsurance", "Refresh");
         string added = Assert.Single(PolicyNos(b).Except(before));
         Assert.StartsWith("0926", added);
         Assert.True(string.CompareOrdinal(added, "09260000305") > 0);
-        Assert.Contains("<td>" + added + "</td><td>Asha  Rao</td><td>Ins Branch A</td><td>15-09-2026</td><td>50,000.00</td><td>1,000.00</td><td>APPN2</td>", b.Html);
+        Assert.Contains("<td>" + added + "</td><td>Asha  Rao</td><td>Ins Branch A</td><td>15-09-2026</td><td>50,000.00</td><td>1,000.50</td><td>APPN2</td>", b.Html);
     }
 
     [Fact]
@@ -94,11 +95,18 @@ public class InsuranceTests
         Assert.Equal("4", Field(b, "drpPolicyStatus"));
         Assert.Equal("01-10-2026", Field(b, "IssueDate"));
         Assert.Equal("POL305X", Field(b, "txtPolicyNo"));
-        // the same status again: only the issue date, once
-        b.PostBack("ASPxCallbackPanel1", "SaveOld~09260000305", new Dictionary<string, string> { ["IssueDate"] = "05-10-2026" });
+        // the same status again: the issue date only once, the policy number each time
+        b.PostBack("ASPxCallbackPanel1", "SaveOld~09260000305", new Dictionary<string, string> { ["IssueDate"] = "05-10-2026", ["txtPolicyNo"] = "POL305Y" });
         Assert.Equal("EditSave~N", CpLast(b));
         b.PostBack("ASPxCallbackPanel1", "Edit~09260000305");
         Assert.Equal("01-10-2026", Field(b, "IssueDate"));
+        Assert.Equal("POL305Y", Field(b, "txtPolicyNo"));
+        // Login with a lapse date left in the form: the login date is saved
+        b.PostBack("ASPxCallbackPanel1", "SaveOld~09260000305", new Dictionary<string, string>
+            { ["drpPolicyStatus"] = "6", ["LoginDate"] = "03-10-2026", ["LapseDate"] = "02-10-2026" });
+        b = Open();
+        b.PostBack("ASPxCallbackPanel1", "Edit~09260000305");
+        Assert.Equal("03-10-2026", Field(b, "LoginDate"));
     }
 
     [Fact]
@@ -114,6 +122,12 @@ public class InsuranceTests
         Assert.DoesNotContain("09260000305", b.Html);
         b.PostBack("grdInsurance", "Show~All");
         Assert.Contains("09260000305", b.Html);
+        // rights withdrawn while the page is open: a delete goes to the sign-in page and deletes nothing
+        Browser.Query("DELETE FROM tbl_trans_access WHERE acc_userGroupId = 300");
+        try { b.PostBack("grdInsurance", "Delete~09260000302"); }
+        finally { Browser.Query("INSERT INTO tbl_trans_access VALUES (300, 3)"); }
+        Assert.Equal("/Login.aspx?denied=1", b.Url);
+        Assert.Equal("1", Browser.Query("SELECT count(*) FROM tbl_trans_InsMain WHERE trn_TransNo = '09260000302'"));
     }
 
     [Fact]

@@ -22,11 +22,8 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
     Converter objConverter = new Converter();
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        if (!IsPostBack)
-        {
-            string sPath = System.Web.HttpContext.Current.Request.Url.ToString();
-            oDBEngine.Call_CheckPageaccessebility(sPath);
-        }
+        string sPath = System.Web.HttpContext.Current.Request.Url.ToString();
+        oDBEngine.Call_CheckPageaccessebility(sPath);
     }
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -349,7 +346,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
             strFieldValue = "'" + trn_FinYear + "','" + Session["LastCompany"].ToString() + "','" + TranDate.Value + "','" + trn_No + "','" + SqlText(txtApplicant_hidden.Text) + "','" + SqlText(drpBranch.Value) + "','" + SqlText(txtAppNo.Text) + "','"
                             + SqlText(txtScheme_hidden.Text) + "','" + SqlText(txtPolicyNo.Text) + "','" + txtPremAmt.Text + "','" + SqlText(txtSumAssured.Text) + "','" + drpTranMode.SelectedValue + "','" +
                             SqlText(txtTerms.Text) + "','" + SqlText(txtPolicyTerm.Text) + "','" + drpPayMode.SelectedValue + "','" + SqlText(txtChqNo.Text) + "','" + SqlText(txtChqAmt.Text) + "','" + drpSubSeqPayMode.SelectedValue + "','" +
-                            SqlText(txtFOS_hidden.Text) + "','" + SqlText(txtReferal_hidden.Text) + "','" + SqlText(txtTeleCaller_hidden.Text) + "','" + (Convert.ToInt32(txtPremAmt.Text) * Multush).ToString() + "','" + InstDt.Value +
+                            SqlText(txtFOS_hidden.Text) + "','" + SqlText(txtReferal_hidden.Text) + "','" + SqlText(txtTeleCaller_hidden.Text) + "','" + (Convert.ToDecimal(txtPremAmt.Text) * Multush).ToString() + "','" + InstDt.Value +
                             "','" + SqlText(txtNotes.Text) + "','" + SqlText(txtSubBroaker_hidden.Text) + "','" + SqlText(txtCreditCardNo.Text) + "','" + SqlText(txtLapsedReason.Text) + "','" + drpPolicyStatus.SelectedValue + "','" + 
                             oDBEngine.GetDate().ToString() + "','" + Session["userid"].ToString() + "','" + SqlText(txtProposer_hidden.Text) + "'";
             
@@ -407,7 +404,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     strFieldValue += ",'" + IssueDate.Value.ToString() + "'";
                 }
             }
-            else if (drpPolicyStatus.SelectedValue == "1" || drpPolicyStatus.SelectedValue == "2")
+            else if ((drpPolicyStatus.SelectedValue == "1" || drpPolicyStatus.SelectedValue == "2") && ReceiveDate.Value != null)
             {
                 strFieldName += " , trn_RecDate";
                 strFieldValue += ",'" + ReceiveDate.Value.ToString() + "'";
@@ -420,7 +417,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     strFieldValue += ",'" + LapseDate.Value.ToString() + "'";
                 }
             }
-            else if (drpPolicyStatus.SelectedValue == "6" && LapseDate.Value == null)
+            else if (drpPolicyStatus.SelectedValue == "6" && LoginDate.Value != null)
             {
                 strFieldName += " ,trn_Logindate ";
                 strFieldValue += ",'" + LoginDate.Value.ToString() + "'";
@@ -445,7 +442,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                 int PaidTerms = 0;
                 try
                 {
-                    PaidTerms = Convert.ToInt32(txtChqAmt.Text) / Convert.ToInt32(txtPremAmt.Text);
+                    PaidTerms = (int)(Convert.ToDecimal(txtChqAmt.Text) / Convert.ToDecimal(txtPremAmt.Text));
                 }
                 catch { }
 
@@ -460,7 +457,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     if (PaidTerms > i)
                     {
                         strFieldName = "trn_FinancialYear, trn_transNo, trn_PayMode, trn_PreminumAmt,trn_Bank, trn_ChequeNo, trn_ChequeDate,trn_instDate,trn_Status,trn_PaymentAmt,trn_payRecDate,CreateDate,CreateUser";
-                        strFieldValue = "'" + trn_FinYear + "','" + trn_No + "','" + drpPayMode.SelectedValue + "','" + txtPremAmt.Text + "','" + SqlText(drpAppBank.Value) + "','" + SqlText(txtChqNo.Text) + "','" + InstDt.Value + "',"
+                        strFieldValue = "'" + trn_FinYear + "','" + trn_No + "','" + drpPayMode.SelectedValue + "','" + txtPremAmt.Text + "','" + SqlText(drpPayMode.SelectedValue == "1" ? txtAllbank_hidden.Text : drpAppBank.Value) + "','" + SqlText(txtChqNo.Text) + "','" + InstDt.Value + "',"
                                              + "'" + ReceiveDate.Value + "','" + drpPolicyStatus.SelectedValue + "','" + txtPremAmt.Text + "','" + ReceiveDate.Value
                                              + "','" + oDBEngine.GetDate().ToString() + "','" + Session["userid"].ToString() + "'";
                         if (IssueDate.Value != null)
@@ -517,7 +514,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     Updatefield += " ,trn_FreeLookupPeriod='" + SqlText(txtFreeLookupPeriod.Text.Trim()) + "'";
                     Updatefield += ", trn_IssueDate='" + IssueDate.Value + "'";
                 }
-                else if (drpPolicyStatus.SelectedValue == "1" || drpPolicyStatus.SelectedValue == "2")
+                else if ((drpPolicyStatus.SelectedValue == "1" || drpPolicyStatus.SelectedValue == "2") && ReceiveDate.Value != null)
                 {
                     Updatefield += " , trn_RecDate='" + ReceiveDate.Value.ToString() + "'";
                 }
@@ -528,7 +525,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                         Updatefield += " ,trn_LapsedDate='" + LapseDate.Value.ToString() + "'";
                     }
                 }
-                else if (drpPolicyStatus.SelectedValue == "6" && LapseDate.Value == null)
+                else if (drpPolicyStatus.SelectedValue == "6" && LoginDate.Value != null)
                 {
                     Updatefield += " ,trn_Logindate ='" + LoginDate.Value.ToString() + "'";
                 }
@@ -663,6 +660,14 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                         }
                     }
                 }
+                string Updatefield = " trn_DeliveryMode='" + cmbDeliverMode.SelectedItem.Value + "' ";
+                Updatefield += txtDeliveryBy_hidden.Text != "" && txtDeliveryBy_hidden.Text != "No Record Found" ? " ,trn_DeliveredBy='" + SqlText(txtDeliveryBy_hidden.Text) + "' " : " ,trn_DeliveredBy=NULL ";
+                Updatefield += DeliveryDate.Value != null ? " ,trn_DeliveryDate='" + DeliveryDate.Value + "' " : " ,trn_DeliveryDate=NULL ";
+                Updatefield += " ,trn_DeliveryReference='" + SqlText(txtDeliveryreference.Text) + "' ";
+                Updatefield += " ,trn_AppNo='" + SqlText(txtAppNo.Text) + "' ";
+                Updatefield += " ,trn_PolicyNo='" + SqlText(txtPolicyNo.Text) + "' ";
+                Updatefield += " ,trn_BusinessClass='" + cmbbusinessClass.SelectedValue + "'";
+                oDBEngine.SetFieldValue(" tbl_trans_InsMain ", Updatefield, " trn_TransNo='" + SqlText(ParamCheck[1]) + "'");
                 Session["KeyVal"] = "EditSave~N";
             }
         }
