@@ -29,6 +29,8 @@ public class IfsTradingEntitiesTests
         Assert.Contains("<span id=\"lblName\">Administrator</span>", browser.Html);
         Assert.Matches("id=\"hdnRights\"[^>]*value=\"F\"", browser.Html);
         Assert.Contains(Row("101", "IFS Listed Entity"), browser.Html);
+        // opened as a form before any IFS code is chosen
+        Assert.Contains(Row("101", "IFS Listed Entity"), browser.Open(Page + "?formtype=edit"));
     }
 
     [Fact]

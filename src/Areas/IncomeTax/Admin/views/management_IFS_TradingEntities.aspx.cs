@@ -56,7 +56,7 @@ public partial class management_IFS_TradingEntities : System.Web.UI.Page, IRequi
             if (Request.QueryString["formtype"] != null)
             {
 
-                ID = Session["IFSCode"].ToString();
+                ID = Convert.ToString(Session["IFSCode"]);
                 Session["KeyVal_InternalID_New"] = ID.ToString();
             }
             else
@@ -109,20 +109,24 @@ public partial class management_IFS_TradingEntities : System.Web.UI.Page, IRequi
             {
                 string connectioString = ConfigurationSettings.AppSettings["DBConnectionDefault"];
                 SqlConnection myConnection = new SqlConnection(connectioString);
-                myConnection.Open();
-                SqlCommand myCommand = new SqlCommand("PRC_IFSTEINSERTUPDATEFETCHDELETE", myConnection);
-                myCommand.CommandType = CommandType.StoredProcedure;
+                try
+                {
+                    myConnection.Open();
+                    SqlCommand myCommand = new SqlCommand("PRC_IFSTEINSERTUPDATEFETCHDELETE", myConnection);
+                    myCommand.CommandType = CommandType.StoredProcedure;
 
 
-                myCommand.Parameters.AddWithValue("@ACTION", "IFSTEDelete");
-                myCommand.Parameters.AddWithValue("@IFSENTITY_ID", keyVals[1].ToString());
+                    myCommand.Parameters.AddWithValue("@ACTION", "IFSTEDelete");
+                    myCommand.Parameters.AddWithValue("@IFSENTITY_ID", keyVals[1].ToString());
 
-                myCommand.Parameters.AddWithValue("@UserId", Convert.ToString(System.Web.HttpContext.Current.Session["userid"]));
-                myCommand.ExecuteNonQuery();
-
-
-                myConnection.Close();
-                myConnection.Dispose();
+                    myCommand.Parameters.AddWithValue("@UserId", Convert.ToString(System.Web.HttpContext.Current.Session["userid"]));
+                    myCommand.ExecuteNonQuery();
+                }
+                finally
+                {
+                    myConnection.Close();
+                    myConnection.Dispose();
+                }
 
 
                 IFSTEDetailsGrid.DataBind();
