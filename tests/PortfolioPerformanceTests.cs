@@ -153,6 +153,7 @@ public class PortfolioPerformanceTests
         Browser browser = Opened();
         Dictionary<string, string> page = Browser.Fields(browser.Html);
         browser.Callback("Clients~CL0000603;Chetan Rao");
+        Opened().Callback("Clients~CL0000601;Anil Kumar");   // another user's choice is not this one's
         page["client"] = "rdbClientSelected";
         string report = Show(browser, page);
         Assert.Contains("1 of 1 Record.", report);

@@ -19,12 +19,13 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
     DataTable dtgroupcontactid = new DataTable();
     DataTable Distinctclient = new DataTable();
     ExcelFile objExcel = new ExcelFile();
-    private static string Clients;
-    private static string Group;
-    private static string Branch;
+    // The choices of the client callback, kept in the user's session for the post-backs that follow.
+    private string Clients { get { return (string)Session["PortfolioPerformanceFO.Clients"]; } set { Session["PortfolioPerformanceFO.Clients"] = value; } }
+    private string Group { get { return (string)Session["PortfolioPerformanceFO.Group"]; } set { Session["PortfolioPerformanceFO.Group"] = value; } }
+    private string Branch { get { return (string)Session["PortfolioPerformanceFO.Branch"]; } set { Session["PortfolioPerformanceFO.Branch"] = value; } }
     int pageindex;
-    private static string Expiry;
-    private static string Product;
+    private string Expiry { get { return (string)Session["PortfolioPerformanceFO.Expiry"]; } set { Session["PortfolioPerformanceFO.Expiry"] = value; } }
+    private string Product { get { return (string)Session["PortfolioPerformanceFO.Product"]; } set { Session["PortfolioPerformanceFO.Product"] = value; } }
     string data;
 
     #region PageLoad
@@ -1458,7 +1459,7 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
         switch (e.CommandName)
         {
             case "First":
-                pageindex = 0;
+                selectindex = 0;
                 break;
             case "Next":
                 selectindex++;
@@ -1467,7 +1468,7 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
                 selectindex--;
                 break;
             case "Last":
-                pageindex = int.Parse(TotalGrp.Value);
+                selectindex = sum - 1;
                 break;
             default:
                 pageindex = int.Parse(e.CommandName.ToString());
@@ -1533,9 +1534,15 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
 
         rptdcmt.Load(files);
         rptdcmt.SetDataSource(ds.Tables[0]);
-        rptdcmt.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, HttpContext.Current.Response, true, "Portfolio Performance Report");
-        rptdcmt.Dispose();
-        GC.Collect();
+        try
+        {
+            rptdcmt.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, HttpContext.Current.Response, true, "Portfolio Performance Report");
+        }
+        finally
+        {
+            rptdcmt.Dispose();
+            GC.Collect();
+        }
     }
 
     private void export()
