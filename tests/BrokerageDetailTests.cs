@@ -46,6 +46,9 @@ public class BrokerageDetailTests
         Assert.DoesNotContain("Successfully Saved", Save(browser, new Dictionary<string, string>(fields), validated: false));
         Assert.Contains("alert('Successfully Saved');", Save(browser, new Dictionary<string, string>(fields)));
         Assert.Contains("alert('Same Combination Alredy Exists');", Save(browser, new Dictionary<string, string>(fields)));
+        string html = Save(browser, new Dictionary<string, string>(fields) { ["txtproductid_hidden"] = NewInstrument(), ["txtrate"] = "0.25%" });
+        Assert.Contains("alert('Not Saved: ", html);
+        Assert.DoesNotContain("Successfully Saved", html);
     }
 
     [Fact]

@@ -221,10 +221,10 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             }
             else
             {
-                txtflatamt.MaskSettings.Mask = "<0..99999999999g>.<00..999999>";
+                txtflatamt.MaskSettings.Mask = "<0..999999999999g>.<00..999999>";
                 txtmaxamt.MaskSettings.Mask = "<0..999999999999g>.<00..999999>";
                 txtminamt.MaskSettings.Mask = "<0..999999999999g>.<00..999999>";
-                txtactamt.MaskSettings.Mask = "<0..99999999999g>.<00..999999>";
+                txtactamt.MaskSettings.Mask = "<0..999999999999g>.<00..999999>";
 
             }
 
@@ -1317,6 +1317,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
         }
         else
         {
+            SqlConnection connection1 = null;
             try
             {
                 string[] data = Request.QueryString["id"].ToString().Split('/');
@@ -1329,7 +1330,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
                 Session["cdate"] = createdate;
 
                 string connectionString1 = System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"];
-                SqlConnection connection1 = new SqlConnection(connectionString1);
+                connection1 = new SqlConnection(connectionString1);
                 connection1.Open();
                 SqlCommand myCommand1 = new SqlCommand("BrokerageDetailInsert", connection1);
                 myCommand1.CommandType = CommandType.StoredProcedure;
@@ -1490,9 +1491,14 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ScriptManager.RegisterStartupScript(this, typeof(Page), this.UniqueID, "alert('Not Saved: " + HttpUtility.JavaScriptStringEncode(ex.Message) + "');", true);
+            }
+            finally
+            {
+                if (connection1 != null)
+                    connection1.Dispose();
             }
         }
     }
