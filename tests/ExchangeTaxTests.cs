@@ -30,6 +30,9 @@ public class ExchangeTaxTests
         Assert.Equal(2, Regex.Matches(browser.Html, "<select id=\"(ddlcmpname|ddlsegment)\" disabled=\"disabled\"").Count);
         fields["ddlRateType"] = "2";
         fields["ddlcalculatedOn1"] = "3";
+        browser.PostBack("Button1", null, new Dictionary<string, string>(fields) { ["TxtFeeRate"] = "0.5%" });
+        Assert.Contains("alert('Not Saved: ", browser.Html);
+        Assert.DoesNotContain("winclose();", browser.Html);
         browser.PostBack("Button1", null, fields);
         Assert.Contains("winclose();", browser.Html);
         browser.PostBack("Button1", null, new Dictionary<string, string> { ["Button1"] = "Save" });
@@ -64,6 +67,9 @@ public class ExchangeTaxTests
         browser.Open(Page + "?id=400");
         Assert.Equal(narration, Browser.Fields(browser.Html)["TxtNarration"]);
         Assert.Contains("Fee Test Scrip[FTS]", browser.Html);
+        browser.PostBack("Button1", null, new Dictionary<string, string> { ["Button1"] = "Save", ["TxtFeeRate"] = "0.5%" });
+        Assert.Contains("alert('Not Saved: ", browser.Html);
+        Assert.DoesNotContain("winclose();", browser.Html);
     }
 
     [Fact]

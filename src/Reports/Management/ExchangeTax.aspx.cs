@@ -521,8 +521,9 @@ public partial class management_ExchangeTax : System.Web.UI.Page, System.Web.Ses
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "fxratealert", "alert('Not Saved: " + HttpUtility.JavaScriptStringEncode(ex.Message) + "');", true);
             }
         }
         else
@@ -841,9 +842,9 @@ public partial class management_ExchangeTax : System.Web.UI.Page, System.Web.Ses
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "fxratealert", "alert('Not Saved: " + HttpUtility.JavaScriptStringEncode(ex.Message) + "');", true);
             }
         }
     }
