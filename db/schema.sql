@@ -5,7 +5,7 @@ CREATE TABLE tbl_master_user (
   user_id int PRIMARY KEY,
   user_name varchar(100),
   user_loginId varchar(50),
-  user_password varchar(50),
+  user_password varchar(100),    -- PBKDF2-HMAC-SHA256 (100000 rounds) of the password: base64 salt:hash (Login.aspx.cs)
   user_group int,
   User_EntryProfile varchar(10),
   user_lastCompany varchar(10),

@@ -1,7 +1,7 @@
--- The least data to sign in and open every page.
+-- The least data to sign in and open every page. admin's password (admin) is kept as its hash (see user_password in schema.sql).
 
 INSERT INTO tbl_master_user VALUES
-  (1, 'Administrator', 'admin', 'admin', 1, 'F', 'COR0000001', '2026-2027', '1', '1', '1', '2026234N', '1');
+  (1, 'Administrator', 'admin', 'F6CVgP1T2UoQOmqfBU4lug==:iBNoSY9CHDAIo0PV+K3BRETgAzgU+qQ6/UkFu14cfsQ=', 1, 'F', 'COR0000001', '2026-2027', '1', '1', '1', '2026234N', '1');
 INSERT INTO tbl_master_menu VALUES
   (1, 'IFS Trading Entities', '/Areas/IncomeTax/Admin/views/management_IFS_TradingEntities.aspx'),
   (2, 'STT Register', '/ERP.OMS.Management.Activities/management/frm_sttregister_iframe.aspx'),

@@ -11,6 +11,8 @@ public class StartTests
         Assert.Contains("Signed in as Administrator", browser.Html);
         Assert.Contains("management_IFS_TradingEntities.aspx", browser.Html);
         Assert.Contains("frm_sttregister_iframe.aspx", browser.Html);
+        // the password is kept only as a salted hash
+        Assert.DoesNotContain("admin", Browser.Query("SELECT user_password FROM tbl_master_user WHERE user_loginId = 'admin'"));
     }
 
     [Fact]

@@ -17,8 +17,8 @@ DELETE FROM Master_Products WHERE Products_ID BETWEEN 500 AND 599;
 DELETE FROM Master_ProductTypes WHERE ProductType_ID BETWEEN 500 AND 599;
 
 INSERT INTO tbl_master_user VALUES
-  (501, 'Derivatives Desk', 'brkfo', 'brkfo', 500, 'F', 'COR0000001', '2026-2027', '2', '2', '2', '2026234N', '1'),
-  (502, 'Commodity Desk', 'brkcom', 'brkcom', 500, 'F', 'COR0000001', '2026-2027', '18', '18', '18', '2026234N', '1');
+  (501, 'Derivatives Desk', 'brkfo', 'XcwwrptKze1OoU48IKnpRQ==:rhHqylCNodPzZ794sAl0Uhsmtgia6i9/jnBO3JzA8wM=', 500, 'F', 'COR0000001', '2026-2027', '2', '2', '2', '2026234N', '1'),
+  (502, 'Commodity Desk', 'brkcom', 't3XBD00zvtL/n2X9YpHRtw==:0neh926g26NfHDxJpyg7y4ZOt/NWElFzcNC0ZQEjWuA=', 500, 'F', 'COR0000001', '2026-2027', '18', '18', '18', '2026234N', '1');
 INSERT INTO tbl_trans_access VALUES (500, 5);
 INSERT INTO Config_BrokerageMain VALUES (501, 'CG501', 'G', 501, 4, 1, 3), (502, 'CL0000502', 'C', 502, 0, 0, 0);
 INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_ucc) VALUES ('CL0000502', 'Metal', '', 'Trader', 'UCC502');

@@ -8,7 +8,7 @@ DELETE FROM Master_Products WHERE Products_ID BETWEEN 400 AND 499;
 DELETE FROM Master_ChargeGroup WHERE ChargeGroup_Code = 'G400';
 DELETE FROM Master_MainAccount WHERE MainAccount_AccountCode = 'A400';
 DELETE FROM Master_SubAccount WHERE SubAccount_Code = 'S400';
-INSERT INTO tbl_master_user VALUES (400, 'Fee Clerk', 'fees3', 'fees3', 1, 'F', 'COR0000001', '2026-2027', '3', '3', '3', '2026234N', '1');
+INSERT INTO tbl_master_user VALUES (400, 'Fee Clerk', 'fees3', 'uZ/fIpAIcSSaKdrN0LHCMg==:sqS/kVxkHE1g5fcoJEubxhKWF+4/465yvPuDjANy/+Q=', 1, 'F', 'COR0000001', '2026-2027', '3', '3', '3', '2026234N', '1');
 INSERT INTO tbl_master_segment VALUES (3, 'NSE-FO');
 INSERT INTO Master_Exchange (Exchange_ID, Exchange_Name, Exchange_ShortName) VALUES (400, 'Fee Test Exchange', 'FTX'), (401, 'Second Test Exchange', 'STX');
 INSERT INTO Master_Currency (Currency_ID, Currency_Name, Currency_AlphaCode) VALUES (400, 'Indian Rupee', 'INR');

@@ -13,10 +13,10 @@ DELETE FROM tbl_master_contactFamilyRelationship WHERE femrel_id = 301;
 DELETE FROM tbl_master_bank WHERE bnk_id IN ('BK301', 'BK302');
 DELETE FROM tbl_trans_contactBankDetails WHERE cbd_cntId = 'CL0000301';
 INSERT INTO tbl_master_user VALUES
-  (300, 'Insurance Tester', 'ins300', 'ins300', 300, 'F', 'COR0000001',
+  (300, 'Insurance Tester', 'ins300', 'ZNMT+z3OB8NgiG9LcDq5yg==:YGxy5HYgCdUxd5Iv3gJ6euTmUSFFF6HOGlukfkxJ2jE=', 300, 'F', 'COR0000001',
    CASE WHEN extract(month FROM now()) > 3 THEN extract(year FROM now()) || '-' || extract(year FROM now()) + 1
         ELSE extract(year FROM now()) - 1 || '-' || extract(year FROM now()) END, '1', '1', '1', '2026234N', '300,301'),
-  (301, 'Insurance Past Year', 'ins301', 'ins301', 300, 'F', 'COR0000001', '2024-2025', '1', '1', '1', '2026234N', '300,301');
+  (301, 'Insurance Past Year', 'ins301', '7QKvLA7fIJ6Jv+mE4QVTOQ==:qDsw+NkeMNYSHCoqGQahzWWo4/dSsYZa6lWNlEqcqx0=', 300, 'F', 'COR0000001', '2024-2025', '1', '1', '1', '2026234N', '300,301');
 INSERT INTO tbl_trans_access VALUES (300, 3);
 INSERT INTO tbl_master_branch VALUES (300, 'Ins Branch A'), (301, 'Ins Branch B'), (302, 'Ins Branch C');
 INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_ucc, cnt_shortName, cnt_branchid) VALUES

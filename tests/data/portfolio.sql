@@ -12,7 +12,7 @@ DELETE FROM Trans_FOTrades WHERE FOTrade_SeriesID BETWEEN 600 AND 699;
 DELETE FROM Trans_FOClosingRates WHERE FOClose_SeriesID BETWEEN 600 AND 699;
 
 INSERT INTO tbl_master_user VALUES
-  (600, 'FO Dealer', 'fo600', 'fo600', 600, 'F', 'COR0000001', '2026-2027', '2', '2', '2', '2026234N', '600,601');
+  (600, 'FO Dealer', 'fo600', '+HvXTxT1z8l+YRfkHhhSHw==:bGZaQ/Oi3bY6f9QQ7XvHG3ZpRR5GOkSIx12jh2v3+kY=', 600, 'F', 'COR0000001', '2026-2027', '2', '2', '2', '2026234N', '600,601');
 INSERT INTO tbl_trans_access VALUES (600, 6);
 INSERT INTO tbl_master_branch (branch_id, branch_description) VALUES (600, 'FO Branch A'), (601, 'FO Branch B');
 INSERT INTO tbl_master_contact (cnt_internalId, cnt_firstName, cnt_middleName, cnt_lastName, cnt_UCC, cnt_branchid) VALUES
