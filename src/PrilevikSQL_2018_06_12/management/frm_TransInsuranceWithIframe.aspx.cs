@@ -298,29 +298,29 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
         }
         else if (ParamCheck[0] == "SaveNew")
         {
-            int Multush = 0, upDate = 0;
+            int InstalmentsPerYear = 0, MonthsPerInstalment = 0;
             string trn_No = "", trn_FinYear = "";
             switch (int.Parse(drpTranMode.SelectedValue.Trim()))
             {
                 case 0:
-                    Multush = 12;
-                    upDate = 1;
+                    InstalmentsPerYear = 12;
+                    MonthsPerInstalment = 1;
                     break;
                 case 1:
-                    Multush = 4;
-                    upDate = 3;
+                    InstalmentsPerYear = 4;
+                    MonthsPerInstalment = 3;
                     break;
                 case 2:
-                    Multush = 2;
-                    upDate = 6;
+                    InstalmentsPerYear = 2;
+                    MonthsPerInstalment = 6;
                     break;
                 case 3:
-                    Multush = 1;
-                    upDate = 12;
+                    InstalmentsPerYear = 1;
+                    MonthsPerInstalment = 12;
                     break;
                 case 4:
-                    Multush = 1;
-                    upDate = 1;
+                    InstalmentsPerYear = 1;
+                    MonthsPerInstalment = 1;
                     break;
 
             }
@@ -346,7 +346,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
             strFieldValue = "'" + trn_FinYear + "','" + Session["LastCompany"].ToString() + "','" + TranDate.Value + "','" + trn_No + "','" + SqlText(txtApplicant_hidden.Text) + "','" + SqlText(drpBranch.Value) + "','" + SqlText(txtAppNo.Text) + "','"
                             + SqlText(txtScheme_hidden.Text) + "','" + SqlText(txtPolicyNo.Text) + "','" + txtPremAmt.Text + "','" + SqlText(txtSumAssured.Text) + "','" + drpTranMode.SelectedValue + "','" +
                             SqlText(txtTerms.Text) + "','" + SqlText(txtPolicyTerm.Text) + "','" + drpPayMode.SelectedValue + "','" + SqlText(txtChqNo.Text) + "','" + SqlText(txtChqAmt.Text) + "','" + drpSubSeqPayMode.SelectedValue + "','" +
-                            SqlText(txtFOS_hidden.Text) + "','" + SqlText(txtReferal_hidden.Text) + "','" + SqlText(txtTeleCaller_hidden.Text) + "','" + (Convert.ToDecimal(txtPremAmt.Text) * Multush).ToString() + "','" + InstDt.Value +
+                            SqlText(txtFOS_hidden.Text) + "','" + SqlText(txtReferal_hidden.Text) + "','" + SqlText(txtTeleCaller_hidden.Text) + "','" + (Convert.ToDecimal(txtPremAmt.Text) * InstalmentsPerYear).ToString() + "','" + InstDt.Value +
                             "','" + SqlText(txtNotes.Text) + "','" + SqlText(txtSubBroaker_hidden.Text) + "','" + SqlText(txtCreditCardNo.Text) + "','" + SqlText(txtLapsedReason.Text) + "','" + drpPolicyStatus.SelectedValue + "','" + 
                             oDBEngine.GetDate().ToString() + "','" + Session["userid"].ToString() + "','" + SqlText(txtProposer_hidden.Text) + "'";
             
@@ -446,12 +446,12 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                 }
                 catch { }
 
-                for (int i = 0; i < Convert.ToInt32(txtTerms.Text) * Multush; i++)
+                for (int i = 0; i < Convert.ToInt32(txtTerms.Text) * InstalmentsPerYear; i++)
                 {
                     string PaymentDt = "";
                     if (IssueDate.Value != null)
                     {
-                        PaymentDt = Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(upDate * i).ToShortDateString();
+                        PaymentDt = Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(MonthsPerInstalment * i).ToShortDateString();
                     }
 
                     if (PaidTerms > i)
@@ -504,7 +504,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
         else if (ParamCheck[0] == "SaveOld")
         {
 
-            int Multush = 0, UpResult = 0;
+            int MonthsPerInstalment = 0, UpResult = 0;
             if (Session["KeyVal_InternalID"].ToString() != drpPolicyStatus.SelectedValue)
             {
                 string stIssueDate = oDBEngine.GetFieldValue("tbl_trans_InsMain", " trn_IssueDate ", " trn_TransNo='" + SqlText(ParamCheck[1]) + "'", 1)[0, 0];
@@ -537,19 +537,19 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                     switch (int.Parse(drpTranMode.SelectedValue.Trim()))
                     {
                         case 0:
-                            Multush = 1;
+                            MonthsPerInstalment = 1;
                             break;
                         case 1:
-                            Multush = 3;
+                            MonthsPerInstalment = 3;
                             break;
                         case 2:
-                            Multush = 6;
+                            MonthsPerInstalment = 6;
                             break;
                         case 3:
-                            Multush = 12;
+                            MonthsPerInstalment = 12;
                             break;
                         case 4:
-                            Multush = 1;
+                            MonthsPerInstalment = 1;
                             break;
 
                     }
@@ -602,7 +602,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                                     }
                                     else
                                     {
-                                        oDBEngine.SetFieldValue(" tbl_trans_InsDetail ", " trn_PaymentDate='" + Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(Multush * i).ToShortDateString() + "'", " trn_Id=" + ayData[i, 0]);
+                                        oDBEngine.SetFieldValue(" tbl_trans_InsDetail ", " trn_PaymentDate='" + Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(MonthsPerInstalment * i).ToShortDateString() + "'", " trn_Id=" + ayData[i, 0]);
                                     }
                                 }                                
                             }
@@ -622,19 +622,19 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                         switch (int.Parse(drpTranMode.SelectedValue.Trim()))
                         {
                             case 0:
-                                Multush = 1;
+                                MonthsPerInstalment = 1;
                                 break;
                             case 1:
-                                Multush = 3;
+                                MonthsPerInstalment = 3;
                                 break;
                             case 2:
-                                Multush = 6;
+                                MonthsPerInstalment = 6;
                                 break;
                             case 3:
-                                Multush = 12;
+                                MonthsPerInstalment = 12;
                                 break;
                             case 4:
-                                Multush = 1;
+                                MonthsPerInstalment = 1;
                                 break;
 
                         }
@@ -653,7 +653,7 @@ public partial class management_frm_TransInsuranceWithIframe : System.Web.UI.Pag
                                     }
                                     else
                                     {
-                                        oDBEngine.SetFieldValue(" tbl_trans_InsDetail ", " trn_PaymentDate='" + Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(Multush * i).ToShortDateString() + "'", " trn_Id=" + ayData[i, 0]);
+                                        oDBEngine.SetFieldValue(" tbl_trans_InsDetail ", " trn_PaymentDate='" + Convert.ToDateTime(IssueDate.Value.ToString()).AddMonths(MonthsPerInstalment * i).ToShortDateString() + "'", " trn_Id=" + ayData[i, 0]);
                                     }
                                 }
                             }
