@@ -42,8 +42,8 @@ public partial class management_ExchangeTax : System.Web.UI.Page, System.Web.Ses
             ddlRateType.SelectedIndex = 0;
             dtFrom.EditFormatString = objConverter.GetDateFormat("Date");
             dtTo.EditFormatString = objConverter.GetDateFormat("Date");
-            dtFrom.Value = Convert.ToDateTime(DateTime.Today);
-            dtTo.Value = Convert.ToDateTime(DateTime.Today);
+            dtFrom.Value = DateTime.Today;
+            dtTo.Value = DateTime.Today;
             ShowForm();
             txtGroup.Focus();
             txtGroup.Attributes.Add("onkeyup", "CallAjax(this,'GroupHrchyCH',event)");
@@ -103,7 +103,6 @@ public partial class management_ExchangeTax : System.Web.UI.Page, System.Web.Ses
 
             ddlsegment.ClientEnabled = false;
             ddlcmpname.Value = dtDetails[0, 0];
-            string erew = dtDetails[0, 1].ToString().Trim();
             ddlsegment.Value = dtDetails[0, 1].Trim();
             ddlcmpname.ClientEnabled = false;
             

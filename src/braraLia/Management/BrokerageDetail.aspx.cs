@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Configuration;
 using System.Data;
 using System.Linq;
@@ -94,7 +93,7 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             ExchangeSegmentID == 55 || ExchangeSegmentID == 56 || ExchangeSegmentID == 57 || ExchangeSegmentID == 58 || ExchangeSegmentID == 2 || ExchangeSegmentID == 5 || ExchangeSegmentID == 20) ?
             ((BrokerageFor == "3") ? "A" : "D") : "D");
 
-        return OGenericMethod.GetAssetsOrDerivative(ParamBrokerageFor, ExchangeSegmentID, Convert.ToInt32(ParamSpecificExchangetemp), ParamInstrumentType);
+        return OGenericMethod.GetAssetsOrDerivative(ParamBrokerageFor, ExchangeSegmentID, ParamSpecificExchangetemp, ParamInstrumentType);
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -547,12 +546,12 @@ public partial class management_BrokerageDetail : System.Web.UI.Page, System.Web
             }
 
 
-            string[] maindata = ((IEnumerable)oDBEngine.GetFieldValue("Config_BrokerageDetail", "BrokerageDetail_MainID", "BrokerageDetail_ID=" + ID, 1)).Cast<string>().ToArray();
+            string[] maindata = oDBEngine.GetFieldValue("Config_BrokerageDetail", "BrokerageDetail_MainID", "BrokerageDetail_ID=" + ID, 1).Cast<string>().ToArray();
 
 
-            string[,] brkmain = ((string[,])oDBEngine.GetFieldValue("Config_BrokerageMain", "BrokerageMain_SegmentID", "BrokerageMain_ID='" + maindata[0] + "'", 1));
+            string[,] brkmain = oDBEngine.GetFieldValue("Config_BrokerageMain", "BrokerageMain_SegmentID", "BrokerageMain_ID='" + maindata[0] + "'", 1);
 
-            string[,] exchseg = ((string[,])oDBEngine.GetFieldValue("tbl_master_companyExchange", "(select exh_shortName from [tbl_master_exchange] where exh_cntId=exch_exchId)+'-'+exch_segmentId as ID ", "exch_internalId=" + brkmain[0, 0], 1));
+            string[,] exchseg = oDBEngine.GetFieldValue("tbl_master_companyExchange", "(select exh_shortName from [tbl_master_exchange] where exh_cntId=exch_exchId)+'-'+exch_segmentId as ID ", "exch_internalId=" + brkmain[0, 0], 1);
 
             //for customer brokerage for 
             string[,] customerdt = oDBEngine.GetFieldValue("Config_BrokerageMain", "BrokerageMain_CustomerID,BrokerageMain_Type", "BrokerageMain_ID='" + maindata[0] + "'", 2);

@@ -166,7 +166,7 @@ public partial class Reports_PortfolioPerformanceFO : System.Web.UI.Page, System
 
         if (dt_asondate.Rows.Count == 2)
         {
-            dtfrom.Value = System.Convert.ToDateTime(new DateTime(Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Year, Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Month, Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Day).AddDays(1).ToString());
+            dtfrom.Value = new DateTime(Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Year, Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Month, Convert.ToDateTime(dt_asondate.Rows[1][0].ToString()).Day).AddDays(1);
             dtto.Value = System.Convert.ToDateTime(dt_asondate.Rows[0][0].ToString());
         }
 
