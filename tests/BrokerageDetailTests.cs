@@ -1,4 +1,4 @@
-// B1-B4: the brokerage detail (tests/data/brokerage.sql): the form by segment, Save of a new detail, edit of a saved one,
+// The brokerage detail (tests/data/brokerage.sql): the form by segment, Save of a new detail, edit of a saved one,
 // and the product list's filter from the callbacks.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// E1-E4: the exchange fee page (/Reports/Management/ExchangeTax.aspx), with tests/data/exchangetax.sql.
+// The exchange fee page (/Reports/Management/ExchangeTax.aspx), with tests/data/exchangetax.sql.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// I1-I3 on the IFS trading entities page, and S2 (sign-off without a session) and S3 (page access) on it. Data: tests/data/ifs.sql.
+// The IFS trading entities page, with the sign-off without a session and the page access on it. Data: tests/data/ifs.sql.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;

@@ -1,4 +1,4 @@
-// N1-N5: the insurance business page (tests/data/insurance.sql: user ins300 of branches 300 and 301, policies 0926000030x).
+// The insurance business page (tests/data/insurance.sql: user ins300 of branches 300 and 301, policies 0926000030x).
 using System;
 using System.Collections.Generic;
 using System.Linq;

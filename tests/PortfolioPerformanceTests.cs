@@ -1,4 +1,4 @@
-// P1-P4: the F&O portfolio performance report, used as the F&O user fo600 of tests/data/portfolio.sql (branches 600, 601).
+// The F&O portfolio performance report, used as the F&O user fo600 of tests/data/portfolio.sql (branches 600, 601).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

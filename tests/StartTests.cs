@@ -1,4 +1,4 @@
-// S1: signing in at /Login.aspx.
+// Signing in at /Login.aspx.
 using System.Collections.Generic;
 using Xunit;
 

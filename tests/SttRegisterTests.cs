@@ -1,4 +1,4 @@
-// T1-T5: the STT register (tests/data/stt.sql): exchange and provisional STT per client, the two compared, filter row.
+// The STT register (tests/data/stt.sql): exchange and provisional STT per client, the two compared, filter row.
 using System.Collections.Generic;
 using Xunit;
 
